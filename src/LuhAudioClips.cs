@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// This component holds no fields or behaviour.
+/// </summary>
+[System.Serializable]
+public class LuhAudioClips : MonoBehaviour
+{
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Metron_Room9HealthShrineCinematic : SimpleCinematic
+{
+    // Inspector variables
+    public AILuhController luhNPC;
+
+    public Transform luhTarget;
+    public Transform luhTargetOffset;
+
+    TimerUtility luhPositionTimer;
+
+    public string[] dialogues;
+    DialogueManager dialogueManager;
+
+    // Methods       
+
+    public override void StartCinematic()
+    {
+        base.StartCinematic();
+        // Luh first moves to luhTarget, then one second into the dialogue to luhTargetOffset.
+        luhNPC.OnFollowing(luhTarget);
+        dialogueManager = DialogueManager.GetInstance();
+    }
+
+    public override void PlayAnimation()
+    {
+        // Completion comes from the dialogue ending, not from the timer.
+        dialogueManager.AddSequence(dialogues, new CustomTarget(gameObject, "OnAnimationCompleted"));
+        dialogueManager.StartDialogues();
+
+        luhPositionTimer = (TimerUtility)gameObject.AddComponent(typeof(TimerUtility));
+        luhPositionTimer.AddCallback(ChangeLuhPosition);
+        luhPositionTimer.SetTimerDuration(1.0f);
+        luhPositionTimer.StartTimer();
+    }
+
+    public override void ChangeLuhPosition()
+    {
+        luhNPC.OnFollowing(luhTargetOffset);
+    }
+}

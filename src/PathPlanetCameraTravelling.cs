@@ -1,0 +1,30 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class PathPlanetCameraTravelling : ToTransformPlanetCameraTravelling {
+	public iTweenPathController cameraPath;
+	public Transform targetPath;
+	
+	/// <summary>
+	/// The target object is put at the camera first so the path starts from the camera's current
+	/// place.
+	/// </summary>
+	public override void StartMoving(){
+		base.StartMoving();
+		
+		targetPath.position = cameraTransform.position;
+		
+		cameraPath.duration = travellingTime;
+		// The path gets this object's message, so it fires at the path's end directly.
+		cameraPath.OnCompleteMessage = onCompleteMessage;
+		cameraPath.StartMoving();
+	}
+	
+	/// <summary>
+	/// Camera position is the path object's point in the planet's local space, whatever t is.
+	/// </summary>
+	public override Vector3 CalculateCameraPosition( float t ){
+		return planetProperties.transform.InverseTransformPoint( targetPath.position );
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class PlayerShaders
+{
+	public Shader regularShader;
+	public Shader untouchableShader;
+}

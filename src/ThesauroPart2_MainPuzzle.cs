@@ -1,0 +1,41 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ThesauroPart2_MainPuzzle : MonoBehaviour {
+	
+	public Cinematic cinematicOnPressButton1;
+	public Cinematic cinematicOnPressButton2;
+	public Cinematic cinematicOnPressButton3;
+	
+	public Cinematic cinematicOnPuzzleCompleted;
+	
+	/// <summary>
+	/// Each switch only plays its own cinematic; this script keeps no record of the switch order.
+	/// </summary>
+	public override void OnSwitch1Pressed()
+	{	
+		cinematicOnPressButton1.OnTriggerCinematic();
+	}
+
+	public override void OnSwitch2Pressed()
+	{	
+		cinematicOnPressButton2.OnTriggerCinematic();
+	}
+	
+	public override void OnSwitch3Pressed()
+	{	
+		cinematicOnPressButton3.OnTriggerCinematic();
+	}
+	
+	public override void OnToxicWaterPumpDestroyed()
+	{	
+		cinematicOnPuzzleCompleted.OnTriggerCinematic();
+	}
+	
+	public override void OnDrawGizmos()
+	{
+		Gizmos.DrawIcon(transform.position + Vector3.up, "puzzle.png");	
+	}
+	
+	public override void Main () {}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the enum members are declared here; nothing in this class reads cycleType.
+/// </summary>
+public enum EPathCycle
+{
+	YOYO,
+	LOOP,
+	BOUNCE
+}
+
+[System.Serializable]
+public class Tracker : MonoBehaviour {
+	
+	public EPathCycle	cycleType;
+	public Waypoint[]	waypoints;
+	public int			currentWpt;
+	/// <summary>
+	/// Not saved with the scene or prefab, so it starts at zero on each load.
+	/// </summary>
+	[System.NonSerialized]
+	public Vector3		currentWptPos		= Vector3.zero;
+	[System.NonSerialized]
+	public bool			direction			= true;
+	
+	public bool			busStops			= false;
+	public BusStop[]	busStopsPlaylist;
+	
+	public EBusStopState currentBusStopState = EBusStopState.NOT_PLAYED;
+	[System.NonSerialized]
+	public bool			resumeBusStop		= false;
+}
