@@ -57,7 +57,7 @@ public class AILuhController : MonoBehaviour
 		
 	public virtual void Start ()
 	{	
-		if(levelManager.currentAdventureState > AdventureState.Part5){
+		if(levelManager.currentAdventureState > EAdventureState.eFIRST_USE_3D_GLASSES){
 			mTransform.position = GameUtils.playerTransform.TransformPoint(new Vector3(0.5f, heightOffset, 0.5f));	
 			this.OnFollowing(GameUtils.playerController.transform);
 		}

@@ -49,7 +49,7 @@ public class AILuhKingController : AIBase
 		gameManager = GameManager.GetInstance();
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		if(gameManager.currentGameState == EGameState.eSTATE_PLAYING) {
 			currentAnimatorState = mAnimator.GetCurrentAnimatorStateInfo(0);
@@ -210,7 +210,7 @@ public class AILuhKingController : AIBase
 		}
 	}
 	
-	public override bool HearsTarget ()
+	public virtual bool HearsTarget ()
 	{
 		return MathFunctions.WithinDistanceXZ(mTransform.position, targetTransform.position, hearingRadius);
 	}

@@ -26,6 +26,7 @@ public partial class AIMotorMecanim : MonoBehaviour
 	
 	Transform originalParent;	
 	Tracker followTracker;
+	AIPatrolController aiController;
 	Transform mTransform;
 	Rigidbody mRigidbody;
 	Animator mAnimator;

@@ -23,6 +23,13 @@ public class AIPatrolController : AIBase
 		public bool isDangerous = true;
 		public float stunnedMaxTime = 5;		
 		public float reloadMaxTime = 1;
+		public Transform target;
+		[System.NonSerialized] public PlayerController targetController;
+		[System.NonSerialized] public float minFovDistance, maxFovDistance, minFovAngle, maxFovAngle, controlTimerStunned;
+		[System.NonSerialized] public bool hasDetectedTarget;
+		public bool chasePlayer;
+		public GameObject hitParticlesFX, deathParticlesFX;
+		public CustomTarget[] messagesOnDeath = new CustomTarget[0];
 
 		/// <summary>
 		/// Field initializers run before this body, so health takes the inspector-independent
@@ -32,6 +39,29 @@ public class AIPatrolController : AIBase
 			health = healthMax;
 		}
 	}
+	
+	public CombatAIStats combat = new CombatAIStats();
+	public float distToReachWaypoint;
+	public AudioSource voiceAudioSource, sfxAudioSource, locomotionAudioSource;
+	[System.NonSerialized] public EnemyAudioClips enemyAudioClips;
+	
+	private Tracker followTracker;
+	private AIMotorMecanim motor;
+	private Attack attack;
+	private EnemyWeaponController weaponController;
+	private ItemsManager itemsManager;
+	private LevelManager levelManager;
+	private GameManager gameManager;
+	private HUDController hudController;
+	private Animator playerAnimator;
+	private AnimatorStateInfo currentAnimatorState;
+	private BusStop currentBusStop;
+	private EAIState nextStateAfterReaction;
+	private float originalMass;
+	private int currentHit, lastHit;
+	private System.Collections.Hashtable iTweenHashtable;
+	private string cinematicActionAnimationName, cinematicActionStateName;
+	private CustomTarget messageOnEndCinematicAction;
 	
 	public AIPatrolController() 
 	{
@@ -82,7 +112,7 @@ public class AIPatrolController : AIBase
 
 	}
 	
-	public override void Restart() 
+	public virtual void Restart() 
 	{
 		mTransform.position = spawnLocation.position;
 		mTransform.rotation = spawnLocation.rotation;
@@ -91,7 +121,7 @@ public class AIPatrolController : AIBase
 		mRigidbody.mass = originalMass;
 	}	
 	
-    public override void ReSpawn()
+    public virtual void ReSpawn()
     {
         followTracker.currentWpt = 0;
 		currentState = EAIState.eSTATE_IDLE;
@@ -100,7 +130,7 @@ public class AIPatrolController : AIBase
 	
 	// ESTADOS ///////////////////////////////////////////////
 		
-	public override void Update () 
+	public virtual void Update () 
 	{		
         
         // Cached once per frame; the state handlers read this snapshot rather than querying the
@@ -132,7 +162,7 @@ public class AIPatrolController : AIBase
 		
 	}	
 	
-    public override void HandleIdle() {
+    public virtual void HandleIdle() {
 			
 		if (currentState != lastState) {
 			lastState = currentState;		
@@ -157,14 +187,14 @@ public class AIPatrolController : AIBase
 			currentState = GetInteractionWithTarget();
 	}
 	
-	public override void HandleForcedIdle() {
+	public virtual void HandleForcedIdle() {
 		if (currentState != lastState) {
 			lastState = currentState;
 			motor.ForceStopMovement();
 		}
 	}
 
-    public override void HandlePlayAction()
+    public virtual void HandlePlayAction()
     {
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -213,7 +243,7 @@ public class AIPatrolController : AIBase
 				
     }
 
-	public override void HandleFollowWpt() {
+	public virtual void HandleFollowWpt() {
 		
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -232,7 +262,7 @@ public class AIPatrolController : AIBase
 			DetectTargetReaction ();
 	}
 
-	public override void HandleChooseWpt() {
+	public virtual void HandleChooseWpt() {
 		
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -272,7 +302,7 @@ public class AIPatrolController : AIBase
 		currentState = EAIState.eSTATE_FOLLOW_WPT;
 	} 
 	
-	public override void HandleDetectTarget() {
+	public virtual void HandleDetectTarget() {
 		if (currentState != lastState) {
 			lastState = currentState;
 			mAnimator.SetBool("ShouldAttack", false);
@@ -292,7 +322,7 @@ public class AIPatrolController : AIBase
 		
 	}
 	
-	public override void HandleLostTarget() {
+	public virtual void HandleLostTarget() {
 		if (currentState != lastState) {
 			lastState = currentState;
 		}
@@ -312,7 +342,7 @@ public class AIPatrolController : AIBase
 			DetectTargetReaction ();
 	}
 	
-	public override void HandleChase() {
+	public virtual void HandleChase() {
 		
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -326,7 +356,7 @@ public class AIPatrolController : AIBase
 			CheckIfStillDetectingTarget();
 	}
 	
-	public override void HandleTakeAim() {
+	public virtual void HandleTakeAim() {
 		
 		if (currentState != lastState) {
 			lastState = currentState;			
@@ -339,7 +369,7 @@ public class AIPatrolController : AIBase
 		
 	}
 	
-	public override void HandleAttack() {		
+	public virtual void HandleAttack() {		
 			
 		if (currentState != lastState) {
 			lastState = currentState;       		
@@ -357,7 +387,7 @@ public class AIPatrolController : AIBase
         
 	}	
 	
-	public override void HandlePostAttack() {
+	public virtual void HandlePostAttack() {
 		
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -370,7 +400,7 @@ public class AIPatrolController : AIBase
 		
 	}
 	
-	public override void HandleStunned () {
+	public virtual void HandleStunned () {
 		
 		if (currentState != lastState) {
 			combat.controlTimerStunned = 0;
@@ -382,7 +412,7 @@ public class AIPatrolController : AIBase
 			currentState = EAIState.eSTATE_IDLE;
 	}
 	
-	public override void HandleHit () {
+	public virtual void HandleHit () {
 		
 		if (currentState != lastState) {
 			lastState = currentState;    				
@@ -400,7 +430,7 @@ public class AIPatrolController : AIBase
 			
 	}	
 	
-	public override void HandleDying() {
+	public virtual void HandleDying() {
 			
 		if (currentState != lastState) {
 			lastState = currentState;				
@@ -431,13 +461,13 @@ public class AIPatrolController : AIBase
 		}  			
 	}
 	
-	public override void HandleAuto3DObjective () {
+	public virtual void HandleAuto3DObjective () {
 
 		if (currentState != lastState)
 			lastState = currentState;
 	}
 
-	public override void HandleAuto3DObjectiveHit () {
+	public virtual void HandleAuto3DObjectiveHit () {
 		
 		if (currentState != lastState) {
 			lastState = currentState;
@@ -456,7 +486,7 @@ public class AIPatrolController : AIBase
 		}
 	}
 
-	public override void HandlePlayCinematicAction () {
+	public virtual void HandlePlayCinematicAction () {
 		
 		if (currentState != lastState) {
 			motor.ForceStopMovement();
@@ -477,7 +507,7 @@ public class AIPatrolController : AIBase
 	
 	// DETECTAR SITUACIONES ///////////////////////////////////////////////
 	
-	public override void ReachedDestination () {
+	public virtual void ReachedDestination () {
 			if (followTracker.busStops) {
 				// busStopsPlaylist is indexed by waypoint, so it needs at least as many entries as
 				// there are waypoints; a null entry means no stop there.
@@ -493,15 +523,15 @@ public class AIPatrolController : AIBase
 				currentState = EAIState.eSTATE_CHOOSE_WPT;			
 	}	
 
-	public override bool DetectsTarget() {		
+	public virtual bool DetectsTarget() {		
         return (HearsTarget() || SeesTarget(ESeeMethod.eINSIDE_FOVANGLE));
     }
 	
-	public override bool HearsTarget() {
+	public virtual bool HearsTarget() {
 		return (MathFunctions.WithinDistance (mTransform.position, combat.target.position, combat.hearingRadius) && GameUtils.playerController.IsMoving());
 	}
 	
-	public override bool SeesTarget(ESeeMethod checkMethod) {
+	public virtual bool SeesTarget(ESeeMethod checkMethod) {
 		
 		bool seesTarget = false;		
 				
@@ -534,7 +564,7 @@ public class AIPatrolController : AIBase
 		return seesTarget;
 	}
 	
-	public override void DetectTargetReaction () {
+	public virtual void DetectTargetReaction () {
 		// Chosen before the state changes, so the reaction animation knows where to go next.
 		nextStateAfterReaction = GetInteractionWithTarget();
 		currentState = EAIState.eSTATE_DETECT_TARGET;
@@ -548,7 +578,7 @@ public class AIPatrolController : AIBase
 		AudioController.Play(voiceAudioSource, enemyAudioClips.detectedTarget);
 	}
 	
-	public override void LostTargetReaction () {
+	public virtual void LostTargetReaction () {
 		
 		currentState = EAIState.eSTATE_LOST_TARGET;
 		combat.hasDetectedTarget = false;
@@ -562,14 +592,14 @@ public class AIPatrolController : AIBase
 	/// <summary>
 	/// A non-dangerous enemy reacts to the player by playing its bus-stop action.
 	/// </summary>
-	public override EAIState GetInteractionWithTarget() {
+	public virtual EAIState GetInteractionWithTarget() {
 		if (combat.isDangerous)
 			return combat.chasePlayer ? EAIState.eSTATE_CHASE : EAIState.eSTATE_TAKE_AIM;
 		else 
 			return EAIState.eSTATE_PLAY_ACTION;
 	}
 	
-	public override void CheckIfShouldAttack () {
+	public virtual void CheckIfShouldAttack () {
 		// Only attacks a living target in range; a dead target sends the enemy back to idle.
 		if (attack.IsCloserEnoughToAttack(combat.target) && combat.targetController.currentState != EPlayerState.eSTATE_CORPSE) {
             mAnimator.SetBool("ShouldAttack", true);
@@ -584,7 +614,7 @@ public class AIPatrolController : AIBase
 	/// Returns 0 when not playing, when the target is dead, on every tenth frame, or when the
 	/// target is beyond fovDistance; otherwise 1.
 	/// </summary>
-	public override int ShouldLookForTarget () {
+	public virtual int ShouldLookForTarget () {
 			
 		int shouldLook;
 		if (gameManager.currentGameState == EGameState.eSTATE_PLAYING && combat.targetController.currentState != EPlayerState.eSTATE_CORPSE) {
@@ -605,7 +635,7 @@ public class AIPatrolController : AIBase
 		return shouldLook;
 	}
 	
-	public override void CheckIfStillDetectingTarget () {
+	public virtual void CheckIfStillDetectingTarget () {
 		if (levelManager.levelType == ELevelType.ePLANET) {
 			if (!(SeesTarget(ESeeMethod.eALL_AROUND) && MathFunctions.WithinDistance (mTransform.position, combat.target.position, combat.fovDistance)))
 				LostTargetReaction();
@@ -620,7 +650,7 @@ public class AIPatrolController : AIBase
 		}
 	}
 
-	public override void PlayCinematicAction (string actionName, CustomTarget messageOnEnd) {
+	public virtual void PlayCinematicAction (string actionName, CustomTarget messageOnEnd) {
 		
 		cinematicActionAnimationName = actionName;
 		// The animator state is matched by its full path on the base layer, so the state must
@@ -632,7 +662,7 @@ public class AIPatrolController : AIBase
 		currentState = EAIState.eSTATE_PLAY_CINEMATIC_ACTION;
 	}
 	
-	public override void PlayCinematicAction (string actionName) {
+	public virtual void PlayCinematicAction (string actionName) {
 		
 		cinematicActionAnimationName = actionName;
 		cinematicActionStateName = "Base Layer." + actionName;
@@ -642,21 +672,21 @@ public class AIPatrolController : AIBase
 		currentState = EAIState.eSTATE_PLAY_CINEMATIC_ACTION;
 	}
 	
-	public override void EndCinematicAction () {
+	public virtual void EndCinematicAction () {
 		mAnimator.SetBool("EndAction", true);
 	}
 	
 	// CONTROLADORES DE MANOS ///////////////////////////////////////////////
 
-	public override void ResumeBusStop () {
+	public virtual void ResumeBusStop () {
 		followTracker.resumeBusStop = true;
 	}
 		
-	public override void ResetLastHit () {
+	public virtual void ResetLastHit () {
 		lastHit = 0;
 	}
 	
-	public override void ReceiveHit () {
+	public virtual void ReceiveHit () {
 		
 		mAnimator.SetBool("Hit", true);
 		
@@ -672,7 +702,7 @@ public class AIPatrolController : AIBase
 		
 	}
 	
-	public override void ReceiveMortalHit () {
+	public virtual void ReceiveMortalHit () {
 		
 		mAnimator.SetBool("Die", true);
 		
@@ -698,14 +728,14 @@ public class AIPatrolController : AIBase
 
 	// FUNCIONES PUBLICAS GLOBALES ///////////////////////////////////////////////
 
-	public override void OnHitPlayer () {
+	public virtual void OnHitPlayer () {
 				
 		if (attack.isInHitFrame)
 			GameUtils.playerController.OnHit(gameObject, attack.damageInflicted, attack.isUnstoppable);
 		
 	}
 	
-	public override void OnHit (int damage) {	
+	public virtual void OnHit (int damage) {	
 
 		/* por problemas de framerate entre la animacion del player y del enemigo, hice esta comprobacion de hit */	
 		
@@ -757,7 +787,7 @@ public class AIPatrolController : AIBase
 		attack.isInHitFrame = false;
 	}
 	
-	public override void OnDashHit (int damage) {
+	public virtual void OnDashHit (int damage) {
 	
 		if (currentState != EAIState.eSTATE_HIT && currentState != EAIState.eSTATE_DYING) {
 				
@@ -785,7 +815,7 @@ public class AIPatrolController : AIBase
 		attack.isInHitFrame = false;
 	}
 	
-	public override void OnExplosionHit (int damage) {
+	public virtual void OnExplosionHit (int damage) {
 	
 		// Explosions and bullets do not check the dying state, so they can call ReceiveMortalHit
 		// again on a dying enemy.
@@ -799,7 +829,7 @@ public class AIPatrolController : AIBase
 		}
 	}
 
-	public override void OnBulletHit () {
+	public virtual void OnBulletHit () {
 		
 		if (currentState != EAIState.eSTATE_HIT) {
 			// damage of bullet is 1
@@ -813,7 +843,7 @@ public class AIPatrolController : AIBase
 		
 	}
 
-	public override void OnTrapHit () {
+	public virtual void OnTrapHit () {
 		
 		if (currentState != EAIState.eSTATE_DYING) {
 			combat.health = 0;
@@ -822,7 +852,7 @@ public class AIPatrolController : AIBase
 		
 	}
 	
-	public override void OnCollisionEnter (Collision collision) {
+	public virtual void OnCollisionEnter (Collision collision) {
 		
 		GameObject gobject = collision.gameObject;
 		
@@ -835,27 +865,27 @@ public class AIPatrolController : AIBase
 		
 	}
 
-	public override void Suspend () {
+	public virtual void Suspend () {
 		this.mAnimator.speed = 0f;
 	}
 	
-	public override void ResumeSuspended () {
+	public virtual void ResumeSuspended () {
 		this.mAnimator.speed = 1f;
 	}
 	
-	public override void Pause () {
+	public virtual void Pause () {
 		// Only engaged dangerous enemies freeze on pause; others keep animating.
 		if (combat.hasDetectedTarget && combat.isDangerous)
 			this.mAnimator.speed = 0f;
 	}
 	
-	public override void Resume () {
+	public virtual void Resume () {
 		this.mAnimator.speed = 1f;
 	}
 	
 	// otras funcs ///////////////////////////////////////////////
 		
-	public override void OnDrawGizmosSelected()
+	public virtual void OnDrawGizmosSelected()
 	{
 		// fov distance				
 		Gizmos.matrix = this.transform.localToWorldMatrix;
@@ -869,5 +899,5 @@ public class AIPatrolController : AIBase
 
 	}
 	
-	public override void Main() { }
+	public virtual void Main() { }
 }

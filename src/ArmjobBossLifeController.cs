@@ -6,6 +6,7 @@ public partial class ArmjobBossLifeController : MonoBehaviour
 	public BossLifeBarController lifeBarController;
 	
 	bool isShowingLifeBar = false;
+	AIPatrolController aiPatrolController;
 
 	public virtual void Awake ()
 	{

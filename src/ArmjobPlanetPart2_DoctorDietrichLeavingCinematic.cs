@@ -12,6 +12,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
 
     public GameObject enemy1;
     public GameObject enemy2;
+    public AIPatrolController enemy1PatrolCtrl, enemy2PatrolCtrl;
     public GameObject shipEvil;
 
     public AudioSource shipAudioSource;
@@ -96,7 +97,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
         this.dialoguing = true;
     }
 
-    public override void OnDialoguesEnded ()
+    public virtual void OnDialoguesEnded ()
     {
         //start countdown to ship animation
         this.timerShipEvilLeaves = (TimerUtility)gameObject.AddComponent(typeof(TimerUtility));
@@ -107,7 +108,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
         this.dialoguing = false;
     }
 
-    public override void OnShipEvilElevationAnimation()
+    public virtual void OnShipEvilElevationAnimation()
     {
         //play sound
         AudioController.Play(this.shipMotorsAudioSource, shipLiftOff);
@@ -130,7 +131,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
         iTween.RotateAdd(shipEvil, vectorHash);
     }
 
-    public override void OnShipEvilElevationAnimationEnded()
+    public virtual void OnShipEvilElevationAnimationEnded()
     {
         Hashtable vectorHash = new Hashtable();
         vectorHash.Add("z", 1);
@@ -150,7 +151,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
         this.timerOnArmjobHit.StartTimer();
     }
 
-    public override void OnArmjobHitAnimation()
+    public virtual void OnArmjobHitAnimation()
     {
         //play sound
         AudioController.Play(this.shipAudioSource, shipUncontrolled);
@@ -169,7 +170,7 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
         enemy2PatrolCtrl.PlayCinematicAction(enemySurpriseAnimation);
     }
 
-    public override void OnShipDisapeared()
+    public virtual void OnShipDisapeared()
     {
         // Control returns only after the last dialogue, which comes after the ship has
         // disappeared.

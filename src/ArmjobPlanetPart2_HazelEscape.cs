@@ -7,6 +7,7 @@ public class ArmjobPlanetPart2_HazelEscape : SimpleCinematic
 
     public GameObject enemy1;
     public GameObject enemy2;
+    public AIPatrolController enemy1PatrolCtrl, enemy2PatrolCtrl;
 
     public string nextLevelName;
 
@@ -39,7 +40,7 @@ public class ArmjobPlanetPart2_HazelEscape : SimpleCinematic
         this.spawnEnemiesTimer.StartTimer();
     }
 
-    public override void OnSpawnEnemies ()
+    public virtual void OnSpawnEnemies ()
     {
         enemy1PatrolCtrl.currentState = EAIState.eSTATE_CHOOSE_WPT;
         enemy2PatrolCtrl.currentState = EAIState.eSTATE_CHOOSE_WPT;

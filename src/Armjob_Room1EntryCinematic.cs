@@ -11,6 +11,7 @@ public partial class Armjob_Room1EntryCinematic : SimpleCinematic
     public string[] doctorDietrichdialogueIds;
     public GameObject enemy1;
     public GameObject enemy2;
+    public AIPatrolController doctorDietrichPatrolController, enemy1PatrolController, enemy2PatrolController;
     public string enemy2WalkingAnimation;
     private TimerUtility endCinematicTimer;
     private TimerUtility closeGate02Timer;

@@ -65,7 +65,7 @@ public class Armjob_Room5AfterFinalBossCinematic : SimpleCinematic
 		base.StartCameraPath();
 	}
 	
-	public override void OnPlayerReachedPoint ()
+	public virtual void OnPlayerReachedPoint ()
 	{
 		//Init timer to start shake.
 		timerBeforeStartShaking = (TimerUtility)gameObject.AddComponent(typeof(TimerUtility));
@@ -79,7 +79,7 @@ public class Armjob_Room5AfterFinalBossCinematic : SimpleCinematic
 		playerMotor.ForceStopMovement();
 	}
 	
-	public override void OnStartShaking ()
+	public virtual void OnStartShaking ()
 	{
 		//Start earthquake.
 		scriptedCameraShaker.Play();
@@ -94,14 +94,14 @@ public class Armjob_Room5AfterFinalBossCinematic : SimpleCinematic
 		timerBeforeStartDialogues.StartTimer();
 	}
 	
-	public override void OnStartDialogues()
+	public virtual void OnStartDialogues()
 	{
 		//Start dialogues.
 		dialogueManager.AddSequence(dialogues, new CustomTarget(gameObject, "OnDialoguesEnded"));
 		dialogueManager.StartDialogues();
 	}
 	
-	public override void OnDialoguesEnded ()
+	public virtual void OnDialoguesEnded ()
 	{
 		// Control returns only after the dialogue, so the shake and dialogue play inside the
 		// cinematic.
@@ -119,7 +119,7 @@ public class Armjob_Room5AfterFinalBossCinematic : SimpleCinematic
 		earthquakeParticles.SetActive(true);
 	}
 	
-	public override void OnDrawGizmosSelected ()
+	public virtual void OnDrawGizmosSelected ()
 	{
 		foreach(Transform marker in targetPositions)
 		{

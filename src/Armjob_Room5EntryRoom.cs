@@ -5,6 +5,7 @@ public class Armjob_Room5EntryRoom : SimpleCinematic
 {
 	public GameObject DDEnemy;
 	public GameObject TXLEnemy;
+	public AIPatrolController DDEnemyPatrolController, TXLEnemyPatrolController;
 	public string DDEnemyTalkAnimation;
 	public string[] dialoguesDD;
 	public string[] dialoguesHazel;

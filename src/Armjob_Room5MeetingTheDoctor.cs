@@ -6,6 +6,7 @@ public class Armjob_Room5MeetingTheDoctor : SimpleCinematic
 {
 	public GameObject TXLEnemy;
 	public GameObject DDEnemy;
+	public AIPatrolController DDEnemyPatrolController, TXLEnemyPatrolController;
 	public ParticleSystem portal;
 	public ParticleSystem portalParticles;
 	public ParticleSystem portalParticlesFlare;
@@ -72,7 +73,7 @@ public class Armjob_Room5MeetingTheDoctor : SimpleCinematic
 			base.OnCameraReturned();		
 		}
 		
-		public override void OnEnemyRotation ()
+		public virtual void OnEnemyRotation ()
 		{
 			//Set DD animation.
 			DDEnemyPatrolController.currentState = EAIState.eSTATE_FORCED_IDLE;
@@ -100,14 +101,14 @@ public class Armjob_Room5MeetingTheDoctor : SimpleCinematic
 			dialogueManager.StartDialogues();
 		}
 		
-		public override void OnDialogues1Completed()
+		public virtual void OnDialogues1Completed()
 		{
 			dialogueManager.AddSequence(dialogues2, new CustomTarget(gameObject, "OnDialogues2Completed"));
 						
 			dialogueManager.StartDialogues();
 		}
 		
-		public override void OnDialogues2Completed ()
+		public virtual void OnDialogues2Completed ()
 		{
 			DDEnemyPatrolController.EndCinematicAction();
 			
@@ -122,7 +123,7 @@ public class Armjob_Room5MeetingTheDoctor : SimpleCinematic
 		/// Runs when DD reaches the hologram; the portal fires, the music switches to combat, and
 		/// DD is hidden.
 		/// </summary>
-		public override void OnDDReachedHologram ()
+		public virtual void OnDDReachedHologram ()
 		{
 			//Deactivate portal.
 			portal.Stop();
@@ -150,7 +151,7 @@ public class Armjob_Room5MeetingTheDoctor : SimpleCinematic
 			OnAnimationCompleted();
 		}
 		
-		public override void DeactivatePortalParticles()
+		public virtual void DeactivatePortalParticles()
 		{
 			portalParticles.Stop();
 			portalParticlesFlare.Stop();

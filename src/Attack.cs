@@ -26,6 +26,7 @@ public partial class Attack : MonoBehaviour
 	Transform mTransform;
 	Animator mAnimator;
 	EnemyWeaponController weaponController;
+	AIPatrolController aiController;
 	
 	LevelManager levelManager;
 	

@@ -8,7 +8,7 @@ public class Auto3DPuzzleTrigger : MonoBehaviour {
 	private Auto3DController auto3DController;
 
 	// Use this for initialization
-	public override void Start () 
+	public virtual void Start () 
 	{
 		// Start forces the trigger layer and trigger mode, so the scene setup does not need to.
 		gameObject.layer = LayerNames.Triggers;
@@ -17,7 +17,7 @@ public class Auto3DPuzzleTrigger : MonoBehaviour {
 		auto3DController = (Auto3DController)(Object.FindObjectOfType(typeof(Auto3DController)));
 	}
 	
-	public override void OnTriggerEnter(Collider other)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		if(other.CompareTag(GameTags.Player))
 		{
@@ -29,7 +29,7 @@ public class Auto3DPuzzleTrigger : MonoBehaviour {
 	/// <summary>
 	/// Puts the objective back if something cleared it while the player is still inside.
 	/// </summary>
-	public override void OnTriggerStay(Collider other)
+	public virtual void OnTriggerStay(Collider other)
 	{
 		if(other.CompareTag(GameTags.Player))
 		{
@@ -41,7 +41,7 @@ public class Auto3DPuzzleTrigger : MonoBehaviour {
 	/// <summary>
 	/// Leaving clears the objective even if another trigger had set it.
 	/// </summary>
-	public override void OnTriggerExit(Collider other)
+	public virtual void OnTriggerExit(Collider other)
 	{
 		if(other.CompareTag(GameTags.Player))
 		{
@@ -50,5 +50,5 @@ public class Auto3DPuzzleTrigger : MonoBehaviour {
 		}
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

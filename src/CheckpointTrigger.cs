@@ -8,13 +8,13 @@ public class CheckpointTrigger : MonoBehaviour {
 	public Transform checkpointLocation;
 
 	// Use this for initialization
-	public override void Awake () 
+	public virtual void Awake () 
 	{
 		// Set the collider as a trigger
 		collider.isTrigger = true;
 	}
 	
-	public override void OnTriggerEnter(Collider other)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		if(other.gameObject.CompareTag(GameTags.Player))
 		{
@@ -24,18 +24,18 @@ public class CheckpointTrigger : MonoBehaviour {
 		}
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.color = new Color(0.8f, 0.4f, 0.0f, 0.15f);
 		Gizmos.DrawCube(collider.bounds.center, collider.bounds.size);
 	}
 	
-	public override void OnDrawGizmosSelected()
+	public virtual void OnDrawGizmosSelected()
 	{
 		// Same cube as OnDrawGizmos but more opaque, so the selected checkpoint stands out.
 		Gizmos.color = new Color(0.8f, 0.4f, 0.0f, 0.75f);
 		Gizmos.DrawCube(collider.bounds.center, collider.bounds.size);
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -3,8 +3,20 @@ using UnityEngine;
 [System.Serializable]
 public partial class ComposedCinematic : Cinematic
 {	
+	public enum EState { eWAITING_FOR_CAMERA_TRAVELLING, ePLAYING_FOR_CAMERA_TRAVELLING, eWAITING_FOR_ANIMATION,
+		ePLAYING_FOR_ANIMATION, eWAITING_FOR_RETURN_PLAYER_CONTROL }
+	public Sequence[] sequences;
+	public CameraTravelling returnCameraTravelling;
+	public float timeAfterEndCinematic;
+	private EState state;
+	private float lastStateChangeTime;
+	private int currentSequence;
+	
 	[System.Serializable]
 	public partial class Sequence {
+		public CameraTravelling cameraTravelling;
+		public float timeBeforeCameraTravel, timeBeforePlayAnimation, animationDuration;
+		public bool endOnAnimationDuration;
 		public Sequence() { endOnAnimationDuration = true; }		
 	}
 		
@@ -61,7 +73,7 @@ public partial class ComposedCinematic : Cinematic
 			returnCameraTravelling.SetFinalTransform (GameUtils.cameraController.transform);
 	}
 	
-	public override void StartCameraTravelling (int numSequence) 
+	public virtual void StartCameraTravelling (int numSequence) 
 	{
 		CameraTravelling camera = sequences[numSequence].cameraTravelling;
 		if (camera != null) {
@@ -90,7 +102,7 @@ public partial class ComposedCinematic : Cinematic
 
 	// ESTADOS /////////////////////////////////////////////////////////////
 	
-	public override void ChangeState(EState newState) {
+	public virtual void ChangeState(EState newState) {
 		state = newState;
 		// Every wait is measured from this time, so each state change restarts the timers.
 		lastStateChangeTime = Time.time;
@@ -98,15 +110,15 @@ public partial class ComposedCinematic : Cinematic
 	
 	// OTROS /////////////////////////////////////////////////////////////
 
-	public override void OnCameraTravellingCompleted () {
+	public virtual void OnCameraTravellingCompleted () {
 		ChangeState(EState.eWAITING_FOR_ANIMATION);
 	}
 	
-	public override void PlayAnimation (int numSequence) {
+	public virtual void PlayAnimation (int numSequence) {
 		ChangeState(EState.ePLAYING_FOR_ANIMATION);
 	}
 	
-	public override void OnPlayingAnimationCompleted()
+	public virtual void OnPlayingAnimationCompleted()
 	{	
 		// Called by the animation timer or by the return camera move; past the last sequence it
 		// waits timeAfterEndCinematic before ending.

@@ -9,6 +9,7 @@ public class DDChatingWithTSCinematic : SimpleCinematic
 	public GameObject doctorDietrich;
 	public GameObject enemy1;
 	public GameObject enemy2;
+	public AIPatrolController doctorDietrichPatrolController, enemy1PatrolController, enemy2PatrolController;
 	
 	public string doctorDietrichTalkAnimation;
 	public string[] dialoguesDD;
@@ -61,20 +62,20 @@ public class DDChatingWithTSCinematic : SimpleCinematic
 		this.dialogueManager.StartDialogues();
 	}
 	
-	public override void OnDialoguesEnded()
+	public virtual void OnDialoguesEnded()
 	{
 		// The turn animation chains into the walk, so DD sets off only after turning round.
 		this.doctorDietrichPatrolController.PlayCinematicAction("TurnRight180", new CustomTarget(gameObject, "OnDDTurnRightCompleted"));
 	}
 	
-	public override void OnDDTurnRightCompleted()
+	public virtual void OnDDTurnRightCompleted()
 	{
 		this.doctorDietrichPatrolController.currentState = EAIState.eSTATE_CHOOSE_WPT;
 		this.cameraTravelling2.StartMoving();
 		
 	}
 	
-	public override void OnDDReachedWP2()
+	public virtual void OnDDReachedWP2()
 	{
 		enemy2PatrolController.currentState = EAIState.eSTATE_CHOOSE_WPT;
 
@@ -87,7 +88,7 @@ public class DDChatingWithTSCinematic : SimpleCinematic
 		OnAnimationCompleted();
 	}
 
-	public override void OnDialogues2Ended ()
+	public virtual void OnDialogues2Ended ()
 	{
 		dialogues2Ended = true;
 
@@ -101,7 +102,7 @@ public class DDChatingWithTSCinematic : SimpleCinematic
 		timerOnEnemiesResume.StartTimer();
 	}
 
-	public override void OnResumeEnemies ()
+	public virtual void OnResumeEnemies ()
 	{
 		enemy1PatrolController.currentState = EAIState.eSTATE_CHOOSE_WPT;
 	}

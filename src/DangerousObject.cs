@@ -10,12 +10,12 @@ public class DangerousObject : MonoBehaviour
 	public EHitType hitType = EHitType.eEXPLOSION_HIT;
 	public int damageInflicted = 2;
 	
-	void TurnOff()
+	public virtual void TurnOff()
 	{
 		gameObject.SetActive(false);
 	}
 	
-	void TurnOn()
+	public virtual void TurnOn()
 	{
 		gameObject.SetActive(true);
 	}

@@ -62,6 +62,7 @@ public partial class DebugManager : MonoBehaviour
 	private GameObject gui;
 	
 	private bool enabledEnemies = true;
+	private AIPatrolController[] enemies;
 	
 	private bool showingColliders;
 	private bool showingArt;

@@ -109,7 +109,7 @@ public class DialogueManager : MonoBehaviour
     }
     public virtual void AddSequence(string[] dialogueIds, CustomTarget messageAfterSequence)
     {
-        int[] dialogueIds2 = GameUtils.ConvertStringArrayToIntArray(dialogueIds);
+        int[] dialogueIds2 = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
         AddSequence(dialogueIds2, messageAfterSequence);
     }
     public virtual void AddSequence(int[] dialogueIds)
@@ -118,7 +118,7 @@ public class DialogueManager : MonoBehaviour
     }
     public virtual void AddSequence(string[] dialogueIds)
     {
-        int[] dialogueIds2 = GameUtils.ConvertStringArrayToIntArray(dialogueIds);
+        int[] dialogueIds2 = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
         AddSequence(dialogueIds2);
     }
     public virtual void StartDialogues()

@@ -14,6 +14,8 @@ using System;
 [System.Serializable]
 public partial class EnemyRespawner : Respawner
 {
+	private AIPatrolController patrolController;
+	
 	public EnemyRespawner () {}
 	
 	/// <summary>

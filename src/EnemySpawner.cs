@@ -13,6 +13,8 @@ public partial class EnemySpawner : MonoBehaviour
 	public CustomTarget[] messagesOnRespawnEnemy;
 	[NonSerialized]
 	public GameObject enemySpawned;
+	[NonSerialized]
+	public AIPatrolController enemySpawnedController;
 
 	public virtual void Awake()
 	{

@@ -8,6 +8,7 @@ public partial class EnemyWeaponController : MonoBehaviour
 	Transform mTransform;
 	Rigidbody mRigidbody;
 	Collider mCollider;
+	[System.NonSerialized] public AIPatrolController aiController;
 	
 	public virtual void Start ()
 	{

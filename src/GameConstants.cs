@@ -11,5 +11,5 @@ public class GameConstants : MonoBehaviour {
 	/// </summary>
 	public static float MAX_RAY_DIST2 = 2000.0f;
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

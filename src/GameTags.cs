@@ -24,5 +24,5 @@ public class GameTags : MonoBehaviour {
 	// Aux
 	public static string DebugTag = "DebugTag";
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

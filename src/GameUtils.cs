@@ -172,6 +172,6 @@ public class GameUtils : MonoBehaviour {
 		return intArray.ToBuiltin(typeof(int));
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 	
 }

@@ -99,6 +99,6 @@ public class LayerNames : MonoBehaviour {
 		}
 	}
 		
-	public override void Main () {}
+	public virtual void Main () {}
 	
 }

@@ -32,14 +32,14 @@ public class LuhPlanet_EntryCinematic : SimpleCinematic
         timerBeforeDialogues.StartTimer();
     }
 
-    public override void OnStartDialogues()
+    public virtual void OnStartDialogues()
     {
         DialogueManager dialogueManager = DialogueManager.GetInstance();
         dialogueManager.AddSequence(dialogues, new CustomTarget(gameObject, "OnEndedDialogues"));
         dialogueManager.StartDialogues();
     }
 
-    public override void OnEndedDialogues()
+    public virtual void OnEndedDialogues()
     {
         if (readyToBeginNextTravelling)
         {
@@ -70,7 +70,7 @@ public class LuhPlanet_EntryCinematic : SimpleCinematic
         
     }
     
-    public override void OnEndToHouseCameraTravelling()
+    public virtual void OnEndToHouseCameraTravelling()
     {
         timerBeforeReturning = (TimerUtility)gameObject.AddComponent(typeof(TimerUtility));
         // Holds 1.5 seconds on the house before completing.

@@ -4,6 +4,7 @@ using UnityEngine;
 public class Luh_Room3SolvedPuzzleCinematic : DialogueSimpleCinematic 
 {
 	public GameObject npc;
+	public AIPatrolController npcPatrolCtrl;
 	public AnimatedButtonController button;
 	
 	public override void Start()
@@ -30,7 +31,7 @@ public class Luh_Room3SolvedPuzzleCinematic : DialogueSimpleCinematic
 	}
 	
 	//When the NPC got to his destination.
-    public override void NPCGotObject()
+    public virtual void NPCGotObject()
     {
 		// Completes only when the NPC reports reaching the object.
 		OnAnimationCompleted();

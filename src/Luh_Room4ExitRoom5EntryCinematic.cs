@@ -37,7 +37,7 @@ public class Luh_Room4ExitRoom5EntryCinematic : Cinematic
         timerAfterRoom4DoorsClose.StartTimer();
 	}
 	
-	public override void OnStartElevatorMove()
+	public virtual void OnStartElevatorMove()
 	{
         AudioController.PlayAtPosition(elevatorAudio, elevatorRoom4Doors.transform.position);
         AudioController.PlayAtPosition(elevatorAudio, playerTargetPosition.position);
@@ -63,7 +63,7 @@ public class Luh_Room4ExitRoom5EntryCinematic : Cinematic
 		iTween.RotateAdd(elevatorRoom4Gears, iTweenHashtable);
 	}
 	
-	public override void OnPlayerTranslation()
+	public virtual void OnPlayerTranslation()
 	{
 		// Scales room 5's ride: 1.25 units of travel take 3.75 seconds and 225 degrees of gear
 		// turn, the same speed as the room 4 ride.
@@ -96,7 +96,7 @@ public class Luh_Room4ExitRoom5EntryCinematic : Cinematic
 		hudController.OnFadeIn(null, 3);
 	}
 
-    public override void OnOpenRoom5Doors()
+    public virtual void OnOpenRoom5Doors()
     {
         elevatorRoom5Doors.OnOpen();
 

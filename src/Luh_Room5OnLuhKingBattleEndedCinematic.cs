@@ -3,6 +3,13 @@ using UnityEngine;
 [System.Serializable]
 public partial class Luh_Room5OnLuhKingBattleEndedCinematic : ComposedCinematic {
 
+	public string[] dialogues;
+	public Transform luhKingTransform;
+	public AudioClip helmetToTheGroundAudio;
+	public GameObject bombItem, itemEffects;
+	private DialogueManager dialogueManager;
+	private TimerUtility timerBeforeStartDialogues;
+
 	public Luh_Room5OnLuhKingBattleEndedCinematic ()
 	{
 	}
@@ -46,7 +53,7 @@ public partial class Luh_Room5OnLuhKingBattleEndedCinematic : ComposedCinematic 
 		ChangeState(ComposedCinematic.EState.ePLAYING_FOR_ANIMATION);
 	}
 
-	public override void ThrowLuhKingHelmet()
+	public virtual void ThrowLuhKingHelmet()
 	{
 		// The dialogue waits half a second so the helmet sound plays first; a new TimerUtility
 		// component is added each time this runs.
@@ -59,7 +66,7 @@ public partial class Luh_Room5OnLuhKingBattleEndedCinematic : ComposedCinematic 
 		AudioController.PlayAtPosition(helmetToTheGroundAudio, luhKingTransform.position);
 	}
 
-	public override void ActivateBombItem()
+	public virtual void ActivateBombItem()
 	{
 		System.Collections.Hashtable ht = null;
 		// Scale is set to zero before activating so the item never shows at full size for a frame.
@@ -82,7 +89,7 @@ public partial class Luh_Room5OnLuhKingBattleEndedCinematic : ComposedCinematic 
 		iTween.ColorTo(itemEffects, ht);
 	}
 
-	public override void StartDialogues()
+	public virtual void StartDialogues()
 	{
 		// The dialogue sequence calls OnPlayingAnimationCompleted when it ends, which moves the
 		// cinematic to its next step.

@@ -3,6 +3,10 @@ using UnityEngine;
 [System.Serializable]
 public partial class Luh_Room5OnPickedEspecialObjectCinematic : ComposedCinematic {
 
+	public string[] dialogues;
+	public AnimatedGateController gateToOpen;
+	private DialogueManager dialogueManager;
+
 	public Luh_Room5OnPickedEspecialObjectCinematic ()
 	{
 	}

@@ -22,7 +22,7 @@ public class Luh_Room6MeetingLuhCinematic : DialogueSimpleCinematic
     }
 
     //Luh Animation callback
-    public override void OnLuhTeleporting()
+    public virtual void OnLuhTeleporting()
     {
         Hashtable iTweenHashtable = null;
         // Luh glides to the teleport spot over 1 second; OnLuhTeleported is called on this object
@@ -32,7 +32,7 @@ public class Luh_Room6MeetingLuhCinematic : DialogueSimpleCinematic
     }
 
     // Luh callback event
-    public override void OnLuhTeleported()
+    public virtual void OnLuhTeleported()
     {
         // Luh follows the player only after arriving, and the cinematic ends last.
         luhController.OnFollowing(GameUtils.playerController.transform);

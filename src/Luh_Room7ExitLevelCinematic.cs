@@ -40,7 +40,7 @@ public class Luh_Room7ExitLevelCinematic : Cinematic
         luhController.followingVelocityMax = 7.5f;
 	}
 
-	public override void OnStartElevatorMove()
+	public virtual void OnStartElevatorMove()
 	{
         AudioController.PlayAtPosition(elevatorAudio, elevator.transform.position);
         Hashtable iTweenHashtable = new Hashtable();

@@ -57,7 +57,7 @@ public class MagicBarController : BarController
 		}
 	}
 
-	public override void Enable()
+	public virtual void Enable()
 	{
 		enable = true;
 		mainColorTweener.Play(true);

@@ -141,5 +141,5 @@ public class MathFunctions : MonoBehaviour {
 	}
 	
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

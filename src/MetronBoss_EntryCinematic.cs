@@ -30,7 +30,7 @@ public class MetronBoss_EntryCinematic : SimpleCinematic {
         base.OnAnimationCompleted();
     }
 
-    public override void OnDialoguesEnded()
+    public virtual void OnDialoguesEnded()
     {
         // The first arrival only sets the flag; the second finishes the cinematic.
         if (readyToEndCinematic)

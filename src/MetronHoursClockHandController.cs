@@ -37,7 +37,7 @@ public class MetronHoursClockHandController : MonoBehaviour
 		}
 	}
 	
-	void SetInTime()
+	public virtual void SetInTime()
 	{
 		Hashtable iTweenHashtable = new Hashtable();
 		
@@ -75,7 +75,7 @@ public class MetronHoursClockHandController : MonoBehaviour
 		levelScripting.SendMessage("OnClockInTime",SendMessageOptions.RequireReceiver);
 	}
 	
-	void SetClockWorking()
+	public virtual void SetClockWorking()
 	{
 		isWorking = true;
 	}

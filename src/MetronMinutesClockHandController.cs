@@ -45,7 +45,7 @@ public class MetronMinutesClockHandController : MonoBehaviour
 		}
 	}
 	
-	void SetInTime()
+	public virtual void SetInTime()
 	{
 		currentMinute = System.DateTime.Now.Minute;
 		
@@ -62,7 +62,7 @@ public class MetronMinutesClockHandController : MonoBehaviour
 		iTween.RotateAdd(gameObject,iTweenHashtable);		
 	}
 	
-	void SetClockWorking()
+	public virtual void SetClockWorking()
 	{
 		isWorking = true;
 	}

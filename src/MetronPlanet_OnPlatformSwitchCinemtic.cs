@@ -11,6 +11,7 @@ public class MetronPlanet_OnPlatformSwitchCinemtic : SimpleCinematic
 	
 	public GameObject enemy;
 	CapsuleCollider enemyCollider;
+	public AIPatrolController enemyController;
 	public Transform enemyTransformOrigin;
 	public Transform enemyTransformDestiny;
 	
@@ -36,7 +37,7 @@ public class MetronPlanet_OnPlatformSwitchCinemtic : SimpleCinematic
 	/// Enemy components are cached before the enemy is deactivated. The hatch position is stored
 	/// once, so every sound plays at the hatch's starting point even while it is being scaled.
 	/// </summary>
-	public override void Awake ()
+	public virtual void Awake ()
 	{	
 	  enemyController = enemy.GetComponent(typeof(AIPatrolController)) as AIPatrolController;
 	  enemyCollider = enemy.GetComponent(typeof(CapsuleCollider)) as CapsuleCollider;

@@ -47,7 +47,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
         timer.StartTimer();
     }
 
-    public override void EnableBridgePlatform_01()
+    public virtual void EnableBridgePlatform_01()
     {
         // Zero scale before activating, so the platform never shows at full size for a frame
         // before growing.
@@ -65,7 +65,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
         iTween.ScaleTo(bridgePlatform_01, iTweenHashtable);
     }
 
-    public override void EnableBridgePlatform_02()
+    public virtual void EnableBridgePlatform_02()
     {
         bridgePlatform_02.transform.localScale = Vector3.zero;
         bridgePlatform_02.SetActive(true);
@@ -79,7 +79,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
         iTween.ScaleTo(bridgePlatform_02, iTweenHashtable);
     }
 
-    public override void EnableBridgePlatform_03()
+    public virtual void EnableBridgePlatform_03()
     {
         bridgePlatform_03.transform.localScale = Vector3.zero;
         bridgePlatform_03.SetActive(true);
@@ -93,7 +93,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
         iTween.ScaleTo(bridgePlatform_03, iTweenHashtable);
     }
 
-    public override void EnableBridgePlatform_04()
+    public virtual void EnableBridgePlatform_04()
     {
         bridgePlatform_04.transform.localScale = Vector3.zero;
         bridgePlatform_04.SetActive(true);
@@ -110,7 +110,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
     /// <summary>
     /// Last platform; its completion turns on the laser instead of another platform.
     /// </summary>
-    public override void EnableBridgePlatform_05()
+    public virtual void EnableBridgePlatform_05()
     {
         bridgePlatform_05.transform.localScale = Vector3.zero;
         bridgePlatform_05.SetActive(true);
@@ -124,7 +124,7 @@ public class Metron_Room3TransporterActivationCinematic : SimpleCinematic
         iTween.ScaleTo(bridgePlatform_05, iTweenHashtable);
     }
 
-    public override void EnableLaserFX()
+    public virtual void EnableLaserFX()
     {
         transporterLaserFX.SetActive(true);
     }

@@ -3,6 +3,13 @@ using UnityEngine;
 [System.Serializable]
 public partial class Metron_Room4PuzzleSolvedCinematic : ComposedCinematic {
 
+	public string[] dialogues;
+	public MetronClockController clockController;
+	public MeshCollider[] jumpSpotsToActivate;
+	public MeshCollider[] jumpSpotsToDeactivate;
+	public Metron_Room4Puzzle room4Puzzle;
+	private DialogueManager dialogueManager;
+
 	public Metron_Room4PuzzleSolvedCinematic ()
 	{
 	}

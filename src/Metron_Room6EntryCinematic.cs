@@ -9,6 +9,7 @@ public class Metron_Room6EntryCinematic : SimpleCinematic
 	public LaserGateController laserDoor1;
 	public LaserGateController laserDoor2;
 	public string[] dialogues;
+	public AIPatrolController[] enemiesToSpawn;
 	TimerUtility timerTrigger;
 	
 	// Methods
@@ -32,7 +33,7 @@ public class Metron_Room6EntryCinematic : SimpleCinematic
 		}
 	}
 	
-	public override void OnShowDialogues()
+	public virtual void OnShowDialogues()
 	{
 		DialogueManager dialogueManager = DialogueManager.GetInstance();
 		dialogueManager.AddSequence(dialogues, new CustomTarget(gameObject, "OnAnimationCompleted"));

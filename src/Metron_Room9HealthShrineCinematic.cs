@@ -36,7 +36,7 @@ public class Metron_Room9HealthShrineCinematic : SimpleCinematic
         luhPositionTimer.StartTimer();
     }
 
-    public override void ChangeLuhPosition()
+    public virtual void ChangeLuhPosition()
     {
         luhNPC.OnFollowing(luhTargetOffset);
     }

@@ -22,7 +22,7 @@ public class PointFollowingPlanetCameraTravelling : PlanetCameraTravelling
     private float timeOnStartCameraTravelling;
     private Vector3 __gizmos_cameraPositionToTarget_lp;
     private Vector3 __gizmos_targetToLookAt;
-    public override void Update()
+    public virtual void Update()
     {
         if (isPlaying)
         {
@@ -59,11 +59,11 @@ public class PointFollowingPlanetCameraTravelling : PlanetCameraTravelling
         targetPath.targetToMove.transform.position = targetPath.controlTransforms[0].position;
         targetPath.StartMoving();
     }
-    public override void OnTargetPathCompleted()
+    public virtual void OnTargetPathCompleted()
     {
         isTargetPathCompleted = true;
     }
-    public override void MoveCamera()
+    public virtual void MoveCamera()
     {
         // Normalised path progress, e.g. 1.5 s into a 3 s path gives 0.75; it is not clamped, so
         // it passes 1 once the path ends.
@@ -100,7 +100,7 @@ public class PointFollowingPlanetCameraTravelling : PlanetCameraTravelling
         __gizmos_cameraPositionToTarget_lp = planetProperties.transform.TransformPoint(vector3);
         __gizmos_targetToLookAt = vector5;
     }
-    public override void OnDrawGizmos()
+    public virtual void OnDrawGizmos()
     {
         if (!isPlaying) return;
         Color blue = default(Color);

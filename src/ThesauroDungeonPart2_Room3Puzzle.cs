@@ -28,12 +28,12 @@ public class ThesauroDungeonPart2_Room3Puzzle : MonoBehaviour {
 	private GameManager gameManager;
 
 	// Use this for initialization
-	public override void Awake () {
+	public virtual void Awake () {
 	
 		gameManager = GameManager.GetInstance();
 	}
 	
-	public override void OnEnemySpawnerDestroyed()
+	public virtual void OnEnemySpawnerDestroyed()
 	{
 		exitGate.OnOpen();
 	}
@@ -42,7 +42,7 @@ public class ThesauroDungeonPart2_Room3Puzzle : MonoBehaviour {
 	/// Slides both doors back by 0.7 units along their local right axis, undoing the opening done
 	/// when an enemy enters the trigger.
 	/// </summary>
-	public override void OnEnemySpawned()
+	public virtual void OnEnemySpawned()
 	{
 		// Move door one
 		iTweenHashtable = iTween.Hash("position", door1Transform.position - door1Transform.right * 0.7f, 
@@ -57,12 +57,12 @@ public class ThesauroDungeonPart2_Room3Puzzle : MonoBehaviour {
 		iTween.MoveTo(door2Transform.gameObject, iTweenHashtable);		
 	}
 	
-	public override void ResumeSuspendedGameplay()
+	public virtual void ResumeSuspendedGameplay()
 	{
 		gameManager.ResumeSuspendedGameplay();
 	}
 	
-	public override void OnTriggerEnter(Collider other)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		// Counts only the spawner's current enemy, and only once.
 		if (other.gameObject == enemySpawner.enemySpawned && enemySpawner.enemySpawned != lastEnemySpawned)
@@ -100,10 +100,10 @@ public class ThesauroDungeonPart2_Room3Puzzle : MonoBehaviour {
 		}
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.DrawIcon(transform.position, "puzzle.png");	
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

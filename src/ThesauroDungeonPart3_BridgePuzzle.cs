@@ -38,7 +38,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	
 	//------
 
-	public override void Awake () 
+	public virtual void Awake () 
 	{
 		// Jump spots start without targets, so the south side cannot be jumped until its button is
 		// pressed.
@@ -60,7 +60,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	/// Pressing gives the jump spots their match targets and lifts the platform; the platform's own
 	/// BeginFloatingMovement runs once the 1.3 s rise ends.
 	/// </summary>
-	public override void OnSouthButtonPressed()
+	public virtual void OnSouthButtonPressed()
 	{
 		southJumpSpot1.jumpMatchTarget = southMatchTarget1;
 		southJumpSpot2.jumpMatchTarget = southMatchTarget2;
@@ -81,7 +81,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	/// Targets are cleared at once, before the 0.7 s drop finishes, so no jump can aim at a
 	/// platform that is falling.
 	/// </summary>
-	public override void OnSouthButtonReleased()
+	public virtual void OnSouthButtonReleased()
 	{
 		southJumpSpot1.jumpMatchTarget = null;
 		southJumpSpot2.jumpMatchTarget = null;
@@ -100,7 +100,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	/// Runs when the drop tween ends: plays the landing sound, then tells the platform to stop
 	/// floating.
 	/// </summary>
-	public override void StopSouthFlotationAnimation()
+	public virtual void StopSouthFlotationAnimation()
 	{
 		AudioController.PlayAtPosition(dropPlatformSound, southFloatingPlatform.transform.position);
 		southFloatingPlatform.SendMessage("StopFlotationAnimation");
@@ -109,7 +109,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	/// <summary>
 	/// Mirrors OnSouthButtonPressed for the north platform and jump spots.
 	/// </summary>
-	public override void OnNorthButtonPressed()
+	public virtual void OnNorthButtonPressed()
 	{
 		northJumpSpot1.jumpMatchTarget = northMatchTarget1;
 		northJumpSpot2.jumpMatchTarget = northMatchTarget2;
@@ -129,7 +129,7 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 	/// <summary>
 	/// Mirrors OnSouthButtonReleased for the north platform.
 	/// </summary>
-	public override void OnNorthButtonReleased()
+	public virtual void OnNorthButtonReleased()
 	{
 		northJumpSpot1.jumpMatchTarget = null;
 		northJumpSpot2.jumpMatchTarget = null;
@@ -144,11 +144,11 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 		iTween.MoveTo(northFloatingPlatform, iTweenHashtable);
 	}
 	
-	public override void StopNorthFlotationAnimation()
+	public virtual void StopNorthFlotationAnimation()
 	{
 		AudioController.PlayAtPosition(dropPlatformSound, northFloatingPlatform.transform.position);
 		northFloatingPlatform.SendMessage("StopFlotationAnimation");
 	}
 		
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -18,18 +18,18 @@ public class ThesauroPart1_Room2Puzzle : MonoBehaviour {
 	private GameManager gameManager;
 	
 	// Use this for initialization
-	public override void Awake () 
+	public virtual void Awake () 
 	{
 		dialogueManager = DialogueManager.GetInstance();
 		gameManager = GameManager.GetInstance();
 	}
 
-	public override void PuzzleSolved ()
+	public virtual void PuzzleSolved ()
 	{	
 		cinematicOnPuzzleSovled.OnTriggerCinematic();
 	}
 		
-	public override void ButtonPressed()
+	public virtual void ButtonPressed()
 	{
 		// Once both flags are set, later presses fall to the else branch and replay the
 		// first-press dialogue.
@@ -51,16 +51,16 @@ public class ThesauroPart1_Room2Puzzle : MonoBehaviour {
 	/// Callback named in the CustomTarget passed to AddSequence, run when the dialogue sequence
 	/// ends.
 	/// </summary>
-	public override void OnDialoguesEnded()
+	public virtual void OnDialoguesEnded()
 	{
 		gameManager.EndCinematic();
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.DrawIcon(transform.position, "puzzle.png");	
 	}
 	
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

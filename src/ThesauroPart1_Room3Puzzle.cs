@@ -15,7 +15,7 @@ public class ThesauroPart1_Room3Puzzle : MonoBehaviour {
 	public Cinematic puzzleSolvedCinematic;
 
 	// Start is called once before the first execution of Update after the MonoBehaviour is created
-	public override void Start () 
+	public virtual void Start () 
 	{
 		// The pump cannot be hit until the electric fields go down.
 		toxicwaterPumpCollider = (MeshCollider)toxicwaterPump.GetComponent(typeof(MeshCollider));
@@ -26,7 +26,7 @@ public class ThesauroPart1_Room3Puzzle : MonoBehaviour {
 	/// Enables the pump collider first so the pump becomes targetable in the same step that removes
 	/// the fields and laser gates.
 	/// </summary>
-	public override void DesactivateElectricFields()
+	public virtual void DesactivateElectricFields()
 	{
 		toxicwaterPumpCollider.enabled = true;
 		
@@ -37,15 +37,15 @@ public class ThesauroPart1_Room3Puzzle : MonoBehaviour {
 		laserGates2.TurnOff();
 	}
 	
-	public override void OnToxicWaterPumpDestroyed()
+	public virtual void OnToxicWaterPumpDestroyed()
 	{
 		puzzleSolvedCinematic.OnTriggerCinematic();
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.DrawIcon(transform.position, "puzzle.png");	
 	}	
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -24,7 +24,7 @@ public class ThesauroPart1_Room3PuzzleSolvedCinematic : SimpleCinematic
 	DialogueManager dialogueManager;
 	
 	
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 	  dialogueManager = DialogueManager.GetInstance();
 	}

@@ -12,30 +12,30 @@ public class ThesauroPart2_MainPuzzle : MonoBehaviour {
 	/// <summary>
 	/// Each switch only plays its own cinematic; this script keeps no record of the switch order.
 	/// </summary>
-	public override void OnSwitch1Pressed()
+	public virtual void OnSwitch1Pressed()
 	{	
 		cinematicOnPressButton1.OnTriggerCinematic();
 	}
 
-	public override void OnSwitch2Pressed()
+	public virtual void OnSwitch2Pressed()
 	{	
 		cinematicOnPressButton2.OnTriggerCinematic();
 	}
 	
-	public override void OnSwitch3Pressed()
+	public virtual void OnSwitch3Pressed()
 	{	
 		cinematicOnPressButton3.OnTriggerCinematic();
 	}
 	
-	public override void OnToxicWaterPumpDestroyed()
+	public virtual void OnToxicWaterPumpDestroyed()
 	{	
 		cinematicOnPuzzleCompleted.OnTriggerCinematic();
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.DrawIcon(transform.position + Vector3.up, "puzzle.png");	
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

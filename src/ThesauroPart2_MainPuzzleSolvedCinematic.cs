@@ -25,7 +25,7 @@ public class ThesauroPart2_MainPuzzleSolvedCinematic : SimpleCinematic
 	
 	
 	
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 	  dialogueManager = DialogueManager.GetInstance();
 	  

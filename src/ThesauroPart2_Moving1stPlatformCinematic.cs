@@ -3,6 +3,12 @@ using UnityEngine;
 [System.Serializable]
 public partial class ThesauroPart2_Moving1stPlatformCinematic : ComposedCinematic {
 
+	public GameObject platform;
+	public GameObject jumpSpotToDeactivate;
+	public AudioClip liftPlatformSound;
+	public AnimatedGateController gate1, gate2;
+	private System.Collections.Hashtable iTweenHashtable;
+
 	public ThesauroPart2_Moving1stPlatformCinematic ()
 	{
 	}

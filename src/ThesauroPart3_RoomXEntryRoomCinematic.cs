@@ -3,6 +3,10 @@ using UnityEngine;
 [System.Serializable]
 public partial class ThesauroPart3_RoomXEntryRoomCinematic : ComposedCinematic {
 
+	public EnemySpawner[] enemySpawners;
+	public AnimatedGateController gate1, gate2;
+	public float gatesClosingVelocity = 1f;
+
 	public ThesauroPart3_RoomXEntryRoomCinematic ()
 	{
 	}

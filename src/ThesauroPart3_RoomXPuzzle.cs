@@ -15,7 +15,7 @@ public class ThesauroPart3_RoomXPuzzle : MonoBehaviour {
 		numEnemmySpawnersRemaining = 2;
 	}
 	
-	public override void OnEnemySpawnerDestroyed()
+	public virtual void OnEnemySpawnerDestroyed()
 	{
 		numEnemmySpawnersRemaining -= 1;
 		
@@ -25,10 +25,10 @@ public class ThesauroPart3_RoomXPuzzle : MonoBehaviour {
 			solvedPuzzleCinematic.OnTriggerCinematic();
 	}
 	
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Gizmos.DrawIcon(transform.position, "puzzle.png");	
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -23,7 +23,7 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
             SetFinalTransform(finalTransform);
         }
     }
-    public override void Update()
+    public virtual void Update()
     {
         if (!isPlaying) return;
         // Normalised time; at 1 or more the move ends, so a travellingTime of zero finishes on the
@@ -69,7 +69,7 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
         finalPosition = planetProperties.transform.InverseTransformPoint(t.position);
         finalRotation = t.rotation;
     }
-    public override void SetInitialTransform(Transform t)
+    public virtual void SetInitialTransform(Transform t)
     {
         initialPosition = planetProperties.transform.InverseTransformPoint(t.position);
         initialRotation = t.rotation;
@@ -97,11 +97,11 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
             cameraRotationIntermediate = Quaternion.LookRotation(-vector, axis);
         }
     }
-    public override Vector3 CalculateCameraPosition(float t)
+    public virtual Vector3 CalculateCameraPosition(float t)
     {
         return Vector3.Lerp(initialPosition, finalPosition, t);
     }
-    public override float easeFunc(float t)
+    public virtual float easeFunc(float t)
     {
         // Smoothstep 3t² − 2t³: 0 at 0, 1 at 1, 0.5 at 0.5, with zero speed at both ends.
         return (-2f * t * t * t + 3f * t * t);

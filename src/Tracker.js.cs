@@ -1,15 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Only the enum members are declared here; nothing in this class reads cycleType.
-/// </summary>
-public enum EPathCycle
-{
-	YOYO,
-	LOOP,
-	BOUNCE
-}
-
 [System.Serializable]
 public class Tracker : MonoBehaviour {
 	

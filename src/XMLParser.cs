@@ -33,5 +33,5 @@ public class XMLParser : MonoBehaviour {
 		return xmlDoc.DocumentElement.GetEnumerator();
 	}
 
-	public override void Main () {}
+	public virtual void Main () {}
 }

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum EAIState
+{
+	/// <summary>
+	/// Idle is zero, the default of an unset field.
+	/// </summary>
+	eSTATE_IDLE,
+	eSTATE_FORCED_IDLE,
+	eSTATE_CHOOSE_WPT,
+	eSTATE_FOLLOW_WPT,
+	eSTATE_DETECT_TARGET,
+	eSTATE_CHASE,
+	eSTATE_LOST_TARGET,
+	eSTATE_TAKE_AIM,
+	eSTATE_ATTACK,
+	eSTATE_POST_ATTACK,
+	eSTATE_ESCAPE,
+	eSTATE_HIT,
+	eSTATE_STUNNED,
+	eSTATE_DYING,
+	eSTATE_CORPSE,
+	eSTATE_AUTO3D_OBJECTIVE,
+	eSTATE_AUTO3D_OBJECTIVE_HIT,
+	eSTATE_PLAY_ACTION,
+	eSTATE_PLAY_CINEMATIC_ACTION
+}
