@@ -78,8 +78,9 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
 
     public override void StartCinematic ()
     {
-        base.StartCinematic();
+        // Fetched first: without a camera travelling the base runs PlayAnimation at once.
         this.dialoguesManager = DialogueManager.GetInstance();
+        base.StartCinematic();
     }
 
     public override void StartCameraPath ()

@@ -169,7 +169,7 @@ public class Auto3DCameraController : MonoBehaviour {
 			case EAuto3DCameraState.eSTATE_ZOOM_IN:
 				theTransform.position = theTransform.position - Vector3.forward * zoomInSpeed * levelManager.timeDelta;
 				localCamPos = nearClip.InverseTransformPoint(theTransform.position);
-				if (theTransform.position.z >= auto3DCameraLocation.position.z)
+				if (theTransform.position.z <= auto3DCameraLocation.position.z)
 					currentAuto3DCameraState = EAuto3DCameraState.eSTATE_MOVEMENT;
 				break;
 				
@@ -211,7 +211,7 @@ public class Auto3DCameraController : MonoBehaviour {
 			case EAuto3DCameraState.eSTATE_ZOOM_OUT:
 				theTransform.position = theTransform.position + Vector3.forward * zoomOutSpeed * levelManager.timeDelta;
 				localCamPos = nearClip.InverseTransformPoint(theTransform.position);
-				if(theTransform.position.z <= (auto3DCameraLocation.position.z + zoomOffsetPosition.z))
+				if(theTransform.position.z >= (auto3DCameraLocation.position.z + zoomOffsetPosition.z))
 					currentAuto3DCameraState = EAuto3DCameraState.eSTATE_POST_ZOOM_OUT;
 				break;
 				

@@ -45,6 +45,12 @@ public class Auto3DController : MonoBehaviour
     private GameManager gameManager;
     private HUDController hudController;
 
+    // The targets are looked up in Awake, while all are still active: each target's Start deactivates it.
+    public virtual void Awake()
+    {
+        auto3DTargets = (Auto3DTarget[])FindObjectsOfType(typeof(Auto3DTarget));
+    }
+
     // Use this for initialization
     public virtual void Start()
     {
@@ -54,7 +60,6 @@ public class Auto3DController : MonoBehaviour
         levelManager = LevelManager.GetInstance();
         gameManager = GameManager.GetInstance();
         hudController = HUDController.GetInstance();
-        auto3DTargets = (Auto3DTarget[])FindObjectsOfType(typeof(Auto3DTarget));
         audioSourceLoop = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
         audioSourceLoop.loop = true;
         audioSourceLoop.playOnAwake = false;

@@ -96,7 +96,8 @@ public class MetronBossTerminalsManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turns everything off and pauses all three timers so no callback relights a terminal.
+	/// Turns everything off and stops all three timers so no callback relights a terminal (a
+	/// paused timer would resume when a cinematic or the pause menu ends).
 	/// </summary>
 	public virtual void Stop()
 	{
@@ -105,8 +106,8 @@ public class MetronBossTerminalsManager : MonoBehaviour
 		{
 			terminal.TurnOff();
 		}
-		beginDeactivationTimerTrigger.PauseTimer();
-		changeActiveTerminalTimerTrigger.PauseTimer();
-		pausedTimerTrigger.PauseTimer();
+		beginDeactivationTimerTrigger.ResetTimer();
+		changeActiveTerminalTimerTrigger.ResetTimer();
+		pausedTimerTrigger.ResetTimer();
 	}
 }

@@ -46,7 +46,7 @@ public class MetronHoursClockHandController : MonoBehaviour
 		float newRotation = 0;
 		
 		// Calculate the time it takes for the clock's hour hand to catch up with system time.
-		hourOffset = currentHour - 3.0f;
+		hourOffset = currentHour%12 - 3.0f;
 		// Hours ahead of the 3 o'clock mark, wrapped to 0..11; e.g. 1 o'clock gives 1-3+12 = 10,
 		// so the tween lasts 3 seconds.
 		if(hourOffset < 0) hourOffset += 12.0f;

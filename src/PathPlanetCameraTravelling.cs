@@ -16,8 +16,6 @@ public class PathPlanetCameraTravelling : ToTransformPlanetCameraTravelling {
 		targetPath.position = cameraTransform.position;
 		
 		cameraPath.duration = travellingTime;
-		// The path gets this object's message, so it fires at the path's end directly.
-		cameraPath.OnCompleteMessage = onCompleteMessage;
 		cameraPath.StartMoving();
 	}
 	

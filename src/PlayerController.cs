@@ -591,6 +591,9 @@ public class PlayerController : MonoBehaviour
 	public virtual void OnReachedPosition() {
 		if(this.currentState == EPlayerState.eSTATE_RUN_TO_TARGET) {
 			this.motor.CancelGoToPosition();
+			// A target already in reach is reached before Update sees the run, so the run is
+			// recorded here and the interaction is still a new entry after an earlier one.
+			this.lastState = EPlayerState.eSTATE_RUN_TO_TARGET;
 			this.currentState = EPlayerState.eSTATE_INTERACTION;
 		}
 		else if(this.currentState == EPlayerState.eSTATE_RUN_TO_DASH_ATTACK) {
@@ -677,7 +680,7 @@ public class PlayerController : MonoBehaviour
 	}
 	
 	public virtual void RemoveUntouchableShader() {
-		iTween.StopByName(this.gameObject, "UntouchableBlinking");
+		iTween.StopByName(this.skinnedMeshrenderer.gameObject, "UntouchableBlinking");
 		// The colour is reset to white so no faded alpha stays on the regular shader.
 		this.skinnedMeshrenderer.materials[0].color = Color.white;
 		this.skinnedMeshrenderer.materials[1].color = Color.white;

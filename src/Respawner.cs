@@ -15,24 +15,31 @@ using System;
 public class Respawner : MonoBehaviour
 {
 	protected Transform mTransform;
+	// Where the object was at Start (the Transform itself moves with the object).
+	Transform originalParent;
+	Vector3 originalPosition, originalScale;
+	Quaternion originalRotation;
 	
 	public Respawner () {}
 	
 	virtual public void Start()
 	{
-		// Caches the transform that ApplyRespawn reads the parent, position, rotation and scale
-		// from.
+		// Caches the parent, position, rotation and scale that ApplyRespawn puts back.
 		mTransform = gameObject.transform;
+		originalParent = mTransform.parent;
+		originalPosition = mTransform.position;
+		originalRotation = mTransform.rotation;
+		originalScale = mTransform.localScale;
 	}
 	
 	/// <summary>
-	/// Resets parent, position, rotation and scale from the cached transform.
+	/// Resets parent, position, rotation and scale to the values cached at Start.
 	/// </summary>
 	virtual public void ApplyRespawn()
 	{
-		gameObject.transform.parent = mTransform.parent;
-		gameObject.transform.position = mTransform.position;
-		gameObject.transform.rotation = mTransform.rotation;
-		gameObject.transform.localScale = mTransform.localScale;
+		gameObject.transform.parent = originalParent;
+		gameObject.transform.position = originalPosition;
+		gameObject.transform.rotation = originalRotation;
+		gameObject.transform.localScale = originalScale;
 	}
 }

@@ -127,9 +127,12 @@ namespace UnityEngine
 				if (child.gameObject.activeSelf) Wake(child.gameObject);
 		}
 
+		// The script inside its Awake: it has had no OnEnable yet, so destroying it there sends no OnDisable (as in Unity).
+		static MonoBehaviour waking;
+
 		static void WakeScript(MonoBehaviour mb)
 		{
-			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake", null, false); }
+			if (!mb.awoken) { MonoBehaviour outer = waking; mb.awoken = true; waking = mb; Call(mb, "Awake", null, false); waking = outer; }
 			if (mb.enabled && !mb.isDestroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null, false);
 		}
 
@@ -184,7 +187,7 @@ namespace UnityEngine
 			if (c.isDestroyed) return;
 			if (c is MonoBehaviour mb) {
 				mb.StopAllCoroutines();
-				if (active && mb.awoken && mb.enabled) Call(mb, "OnDisable", null, false);
+				if (active && mb.awoken && mb.enabled && mb != waking) Call(mb, "OnDisable", null, false);
 				if (mb.awoken) Call(mb, "OnDestroy", null, false);
 			}
 			c.isDestroyed = true;
@@ -207,7 +210,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object and resets time and input: a fresh engine, for the host's tests.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) go.isDestroyed = true;
+			// Components too: the scripts' static singletons must see the last test's objects as gone.
+			foreach (GameObject go in objects.ToArray()) {
+				go.isDestroyed = true;
+				foreach (Component c in go.components) c.isDestroyed = true;
+			}
 			objects.Clear();
 			destroyQueue.Clear();
 			deferred.Clear();
@@ -217,6 +224,8 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Physics.Reset();
+			AudioListener.pause = false;
+			AudioListener.volume = 1.0f;
 			Application.loadedLevelName = "";
 		}
 

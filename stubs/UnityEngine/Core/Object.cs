@@ -82,7 +82,7 @@ namespace UnityEngine
 			GameObject copy;
 			using (Host.DeferWake()) {
 				copy = CloneTree(source, null, map);
-				foreach (KeyValuePair<object, object> pair in map)
+				foreach (KeyValuePair<object, object> pair in map.ToArray())
 					if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component) pair.Value, map);
 				copy.name = source.name + "(Clone)";
 			}

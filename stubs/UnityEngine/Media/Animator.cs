@@ -4,13 +4,16 @@ using System.Text;
 
 namespace UnityEngine
 {
-	/// <summary>Parameters are stored and read back. The state is the one the host set with Play (no controller, so no
-	/// transitions of its own); its normalizedTime advances by dt * speed (a state lasts 1 s at speed 1).</summary>
+	/// <summary>Parameters are stored and read back. The state is the one the host set with Play or CrossFade (no controller,
+	/// so no transitions of its own); its normalizedTime advances by dt * speed (a state lasts 1 s at speed 1).</summary>
 	public class Animator : Behaviour
 	{
 		[NonCopied] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		int stateHash;
 		float stateTime;
+		// The running CrossFade, if any: its target state, that state's time, and the transition time left.
+		int nextHash;
+		float nextTime, fadeLeft;
 		public float speed { get; set; } = 1.0f;
 
 		// The running MatchTarget, if any.
@@ -25,7 +28,18 @@ namespace UnityEngine
 		{
 			stateHash = StringToHash(stateName);
 			stateTime = 0.0f;
+			fadeLeft = 0.0f;
 			matching = false;
+		}
+
+		/// <summary>Host surface: a transition from the current state to stateName lasting transitionDuration (in the current
+		/// state's normalized time); meanwhile IsInTransition is true and the next state is the target, then the target
+		/// becomes the current state (a running MatchTarget ends with it).</summary>
+		public void CrossFade(string stateName, float transitionDuration)
+		{
+			nextHash = StringToHash(stateName);
+			nextTime = 0.0f;
+			fadeLeft = Mathf.Max(transitionDuration, 1e-4f);
 		}
 
 		/// <summary>FNV-1a over the UTF-8 bytes: stable across runs.</summary>
@@ -43,9 +57,9 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateHash, stateTime); }
-		/// <summary>No transition is ever running, so the next state is empty (nameHash 0).</summary>
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(0, 0.0f); }
-		public bool IsInTransition(int layerIndex) { return false; }
+		/// <summary>The CrossFade's target while it runs; otherwise empty (nameHash 0).</summary>
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return fadeLeft > 0.0f ? new AnimatorStateInfo(nextHash, nextTime) : new AnimatorStateInfo(0, 0.0f); }
+		public bool IsInTransition(int layerIndex) { return fadeLeft > 0.0f; }
 
 		/// <summary>Moves the transform itself (not a body part: there is no skeleton) towards the target, weighted by the mask,
 		/// while the current state's normalizedTime goes from startNormalizedTime to targetNormalizedTime; it arrives at
@@ -81,6 +95,11 @@ namespace UnityEngine
 			if (!enabled) return;
 			float before = stateTime;
 			stateTime += dt * speed;
+			if (fadeLeft > 0.0f) {
+				nextTime += dt * speed;
+				fadeLeft -= dt * speed;
+				if (fadeLeft <= 0.0f) { stateHash = nextHash; stateTime = nextTime; matching = false; return; }
+			}
 			if (!matching || stateTime <= matchStart) return;
 			float from = Mathf.Max(before, matchStart);
 			// The fraction of the remaining way covered this frame.

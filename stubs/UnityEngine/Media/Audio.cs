@@ -43,8 +43,18 @@ namespace UnityEngine
 		public void Pause() { started = true; if (playing) paused = true; }
 		public void Stop() { started = true; playing = paused = false; position = 0.0f; }
 
-		/// <summary>Plain: plays nothing and creates nothing.</summary>
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1.0f) { }
+		/// <summary>Plays the clip on a new "One shot audio" object at the position, which goes once the clip has played.</summary>
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1.0f)
+		{
+			GameObject go = new GameObject("One shot audio");
+			go.transform.position = position;
+			AudioSource source = (AudioSource) go.AddComponent(typeof(AudioSource));
+			source.clip = clip;
+			source.volume = volume;
+			source.Play();
+			// Destroy counts scaled time; the clip plays in real time.
+			Destroy(go, clip.length * Mathf.Max(Time.timeScale, 0.01f));
+		}
 
 		internal override void EngineTick(float dt)
 		{
