@@ -149,6 +149,9 @@ public static class Scenes
 		Transform bone = player.transform;
 		foreach (string name in "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/Bip001 R Finger0".Split('/'))
 			bone = At(Make(name, bone), 0, bone == player.transform ? 1 : 0.1f, 0).transform;
+		// The hit effect the player's prefab names.
+		controller.combat.hitParticlesFX = Make("HitParticles", null);
+		controller.combat.hitParticlesFX.SetActive(false);
 	}
 
 	// ---- the HUD ----

@@ -34,7 +34,6 @@ public class EnemyTests : EngineTest
 		Host.SceneBuilder = Scenes.Build;
 		Application.LoadLevel("ArmjobDungeon");
 		Host.Step(1 / 30.0f);
-		GameUtils.playerController.combat.hitParticlesFX = new GameObject("PlayerHitFX");
 		return GameUtils.playerController;
 	}
 

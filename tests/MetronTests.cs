@@ -263,8 +263,7 @@ public class MetronTests : EngineTest
 		Host.Run(0.5f);
 		Assert.Equal(EMetronBossState.eSTATE_ATTACK, ai.currentState);
 
-		// Its hand striking the player hurts it (the scene's player lacks its hit effect).
-		GameUtils.playerController.combat.hitParticlesFX = new GameObject("PlayerHitFx");
+		// Its hand striking the player hurts it.
 		anim.Play("Base Layer.Attack01");
 		Host.Run(0.1f);
 		hand.transform.position = GameUtils.player.transform.position;

@@ -26,8 +26,6 @@ public class PlayerTests : EngineTest
 		Host.SceneBuilder = name => { Scenes.Build(name); if (tweak != null) tweak(); };
 		Application.LoadLevel("ArmjobDungeon");
 		Host.Run(0.5f);
-		// The player prefab's hit effect (the scene gives none).
-		if (!GameUtils.playerController.combat.hitParticlesFX) GameUtils.playerController.combat.hitParticlesFX = new GameObject("HitFX");
 		return GameUtils.playerController;
 	}
 

@@ -72,8 +72,7 @@ public class ThesauroTests : EngineTest
 		GameUtils.player.transform.position = Vector3.zero;
 		Host.Run(4);
 		Assert.InRange(go.transform.eulerAngles.y, 185, 215);
-		// Its shield hurts the player on a rush (the scene's player lacks its hit effect).
-		GameUtils.playerController.combat.hitParticlesFX = new GameObject("PlayerHitFx");
+		// Its shield hurts the player on a rush.
 		go.transform.position = new Vector3(0, 0, 1.5f);
 		Host.Run(0.2f);
 		Assert.True(GameUtils.playerController.GetHealth() < 100 && ai.currentState == EThesauroBossState.eSTATE_POST_HIT_TARGET);
