@@ -18,10 +18,11 @@ public class Metron_Room9HealthShrineCinematic : SimpleCinematic
 
     public override void StartCinematic()
     {
+        // Fetched first: without a camera travelling the base runs PlayAnimation at once.
+        dialogueManager = DialogueManager.GetInstance();
         base.StartCinematic();
         // Luh first moves to luhTarget, then one second into the dialogue to luhTargetOffset.
         luhNPC.OnFollowing(luhTarget);
-        dialogueManager = DialogueManager.GetInstance();
     }
 
     public override void PlayAnimation()

@@ -16,10 +16,11 @@ public class Metron_Room9LaserDoorsCinematic : SimpleCinematic
 
     public override void StartCinematic()
     {
+        // Fetched first: without a camera travelling the base runs PlayAnimation at once.
+        dialogueManager = DialogueManager.GetInstance();
         base.StartCinematic();
         // Luh moves to its target while the gate turns off and the dialogue runs.
         luhNPC.OnFollowing(luhTarget);
-        dialogueManager = DialogueManager.GetInstance();
     }
 
     public override void PlayAnimation()

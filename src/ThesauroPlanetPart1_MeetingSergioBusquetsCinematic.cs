@@ -16,10 +16,10 @@ public class ThesauroPlanetPart1_MeetingSergioBusquetsCinematic : SimpleCinemati
 	
 	public override void StartCinematic ()
 	{
-	  base.StartCinematic();
-	  
-	  // The instance is fetched here because PlayAnimation depends on it.
+	  // The instance is fetched first because PlayAnimation depends on it, and without a camera
+	  // travelling the base runs PlayAnimation at once.
 	  dialoguesManager = DialogueManager.GetInstance();
+	  base.StartCinematic();
 	}
 	
 	public override void StartCameraPath ()
