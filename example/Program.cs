@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 static class Program
 {
 	const float Frame = 1.0f / 30.0f;
-	const string Usage = "tap X Y | hold X Y SECONDS | swipe X1 Y1 X2 Y2 | press MESSAGE | wait SECONDS | quit";
+	const string Usage = "tap X Y | hold X Y SECONDS | swipe X1 Y1 X2 Y2 | press MESSAGE [BUTTON] | wait SECONDS | quit";
 
 	static void Main()
 	{
@@ -53,7 +53,7 @@ static class Program
 				Finger(TouchPhase.Ended, to, Vector2.zero);
 				break;
 			case "press":
-				Press(w[1]);
+				Press(w[1], w.Length > 2 ? GameObject.Find(w[2]) : null);
 				Host.Step(Frame);
 				return true;
 			case "wait":
@@ -73,14 +73,14 @@ static class Program
 		Host.Step(Frame);
 	}
 
-	/// <summary>What an NGUI button does: sends the message to the objects whose scripts handle it.</summary>
-	static void Press(string message)
+	/// <summary>What an NGUI button does: sends the message (with the named button, when given) to the objects whose scripts handle it.</summary>
+	static void Press(string message, GameObject button)
 	{
 		GameObject[] targets = Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
 			.Where(m => m.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => x.Name == message))
 			.Select(m => m.gameObject).Distinct().ToArray();
 		if (targets.Length == 0) Console.WriteLine("(no script here handles " + message + ")");
-		foreach (GameObject go in targets) go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+		foreach (GameObject go in targets) go.SendMessage(message, button, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

@@ -256,8 +256,8 @@ public static class Scenes
 	{
 		ItemsPanelController items = panel.AddComponent<ItemsPanelController>();
 		Transform t = panel.transform;
-		items.auto3DIcon = ItemIcon("Auto3DIcon", t, EItemType.eITEM_3DGLASSES, typeof(ItemIconIdentifier), typeof(TweenScale));
-		items.grabberIcon = ItemIcon("GrabberIcon", t, EItemType.eITEM_GRABBER, typeof(ItemIconIdentifier), typeof(TweenScale));
+		items.auto3DIcon = ItemIcon("Auto3DItem", t, EItemType.eITEM_3DGLASSES, typeof(ItemIconIdentifier), typeof(TweenScale));
+		items.grabberIcon = ItemIcon("GrabberItem", t, EItemType.eITEM_GRABBER, typeof(ItemIconIdentifier), typeof(TweenScale));
 		items.auto3DForbiddenTweener = Fade(Sprite("Auto3DForbidden", t, "Forbidden").gameObject, Clear(Color.red), Color.red, 0.3f);
 		items.grabberForbiddenTweener = Fade(Sprite("GrabberForbidden", t, "Forbidden").gameObject, Clear(Color.red), Color.red, 0.3f);
 		items.itemName = Label("ItemName", t).gameObject;
