@@ -118,14 +118,11 @@ namespace UnityEngine
 		{
 			for (Type type = from.GetType(); type != null && type != typeof(Component) && type != typeof(Object); type = type.BaseType) {
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.DeclaringType.Assembly == typeof(Object).Assembly && f.DeclaringType.Namespace == "UnityEngine" && IsEngineState(f)) continue;
+					if (f.IsDefined(typeof(NonCopiedAttribute), false)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
 		}
-
-		// The engine's own bookkeeping (wake flags, coroutines) is not copied.
-		static bool IsEngineState(FieldInfo f) { return f.IsDefined(typeof(NonCopiedAttribute), false); }
 
 		static object CopyValue(object value, Dictionary<object, object> map)
 		{
