@@ -31,6 +31,8 @@ static class Program
 			catch (IndexOutOfRangeException) { Console.WriteLine("? " + Usage); }
 			Status();
 		}
+		// As a game quitting does, what PlayerPrefs holds reaches the disk.
+		PlayerPrefs.Save();
 	}
 
 	static bool Run(string[] w)

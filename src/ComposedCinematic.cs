@@ -64,6 +64,7 @@ public partial class ComposedCinematic : Cinematic
 	public override void StartCinematic ()
 	{
 		base.StartCinematic ();
+		currentSequence = 0;
 		ChangeState(EState.eWAITING_FOR_CAMERA_TRAVELLING);
 		
 		// Records the camera's current pose before the cinematic moves it, so the return move can

@@ -8,10 +8,29 @@ public class RotateOverAxis : MonoBehaviour
 {
 	public Vector3 rotationAxis = Vector3.forward;
 	public float desiredRotationSpeed = 90.0f;
+	private float accelerationStartTime = -1.0f;
+	private float accelerationDuration;
 
 	public virtual void Update()
 	{
+		float speed = desiredRotationSpeed;
+		// An armed bomb's spin speeds up until it goes off: up to four times as fast at the end.
+		if (accelerationStartTime >= 0.0f)
+			speed *= 1.0f + 3.0f * Mathf.Clamp01((Time.time - accelerationStartTime) / accelerationDuration);
 		// Scaled time, so the spin stops while the game is paused.
-		transform.Rotate(rotationAxis * desiredRotationSpeed * Time.deltaTime);
+		transform.Rotate(rotationAxis * speed * Time.deltaTime);
+	}
+
+	/// <summary>The spin speeds up over the given seconds (a bomb's fuse).</summary>
+	public virtual void AccelerateAxisRotation(float seconds)
+	{
+		accelerationStartTime = Time.time;
+		accelerationDuration = Mathf.Max(seconds, 0.0001f);
+	}
+
+	/// <summary>The spin stops.</summary>
+	public virtual void StopRotationAnimation()
+	{
+		enabled = false;
 	}
 }

@@ -126,6 +126,10 @@ public class CinematicTests : EngineTest
 		Host.Run(0.4f);
 		Assert.Equal(new[] { "started", "ended eSTATE_PLAYING" }, log.got);
 		Assert.Equal(ECameraMode.eMODE_THIRDPERSON, GameUtils.cameraManager.currentCameraMode);
+		// Triggered again, it plays from its first sequence to its end once more.
+		cinematic.SendMessage("OnTriggerCinematic");
+		Host.Run(3);
+		Assert.Equal(new[] { "started", "ended eSTATE_PLAYING", "started", "ended eSTATE_PLAYING" }, log.got);
 		Assert.Empty(errors);
 	}
 

@@ -24,8 +24,6 @@ public class EnemyTests : EngineTest
 		void Full() { got.Add("Full"); }
 		void InPlace() { got.Add("InPlace"); }
 		void GoingDown() { got.Add("GoingDown"); }
-		// What armed bombs tell their parts (its receiver is not among the game's scripts).
-		void AccelerateAxisRotation(float seconds) { }
 	}
 
 	/// <summary>Loads the start's level (the player at the origin, facing +z) and steps a frame.</summary>

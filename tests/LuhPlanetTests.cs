@@ -281,6 +281,23 @@ public class LuhPlanetTests : EngineTest
 		Assert.Empty(errors);
 	}
 
+	[Fact]
+	public void LuhKingTurningRightRoundToFleeStaysOnTheFloor()
+	{
+		Level();
+		AILuhKingController king;
+		Room5(out king);
+		Host.Run(0.2f);
+		// Facing +z, he is sent to a point straight behind him, Hazel out of hearing.
+		king.currentEscapePosition = new Vector3(0, 0, 6);
+		king.currentState = EAIState.eSTATE_ESCAPE;
+		for (int i = 0; i < 20; i++) {
+			Host.Run(0.1f);
+			Assert.Equal(0, king.transform.position.y, 3);
+		}
+		Assert.True(king.transform.position.z < 7);
+	}
+
 	/// <summary>Room 5: the puzzle with its doors and items, and the Luh King in a 12 x 12 m room centred 10 m ahead.</summary>
 	static Luh_Room5Puzzle Room5(out AILuhKingController king)
 	{

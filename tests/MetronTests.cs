@@ -335,7 +335,13 @@ public class MetronTests : EngineTest
 	static MetronPlanet_LevelScript Planet(EAdventureState state)
 	{
 		Transform r = Level(state);
-		Say("Ex_D25");
+		// The Metron planet's dialogue file and its planet tables; the rest of the start's level stays a dungeon.
+		DialogueManager.GetInstance().XMLFile = (TextAsset) Resources.Load("XML/metron_dialogues");
+		LevelManager.GetInstance().levelType = ELevelType.ePLANET;
+		LocalizationManager.GetInstance().InitLocalization();
+		LevelManager.GetInstance().levelType = ELevelType.eDUNGEON;
+		DialogueManager.GetInstance().ParseXML();
+		foreach (string id in Lines) Say(id);
 		On("Body", Add<AILuhController>(r, typeof(Rigidbody), typeof(SphereCollider)).transform);
 		MetronPlanet_LevelScript level = C<MetronPlanet_LevelScript>(Obj("LevelScript", r, typeof(MetronPlanet_LevelScript)));
 		level.rotatingPlatforms = On("RotatingPlatforms", r);
@@ -349,7 +355,7 @@ public class MetronTests : EngineTest
 		level.auto3DPuzzleTrigger = On("Auto3DPuzzleTrigger", r);
 		level.nextLevelLoaderTrigger = On("NextLevel", r);
 		level.clockMechanism = On("Mechanism", r);
-		level.clockKey = On("Key", r, typeof(BoxCollider));
+		level.clockKey = On("Key", r, typeof(BoxCollider), typeof(RotateOverAxis));
 		level.clockKeyFinalTransform = On("KeyHole", r).transform;
 		level.clockMinutesHand = Add<MetronMinutesClockHandController>(r);
 		level.clockHoursHand = Add<MetronHoursClockHandController>(r);
@@ -406,6 +412,7 @@ public class MetronTests : EngineTest
 		Assert.Equal(EGameState.eSTATE_CINEMATIC, Game);
 		Host.Run(5);
 		Assert.True(Turning(level) && c1.enemy.activeSelf && !level.barriersPlatform1.isOpened && Showing);
+		Assert.Equal("One platform is set. Now the other one!", ((UILabel) HUDController.GetInstance().rightDialogueGo.GetComponentInChildren(typeof(UILabel))).text);
 		Assert.Equal(-1.75f, level.clockMechanism.transform.position.y, 2);
 		Assert.Equal(6, c1.enemy.transform.position.z, 1);
 		Talk();
@@ -452,8 +459,7 @@ public class MetronTests : EngineTest
 		Assert.Equal(EGameState.eSTATE_PLAYING, Game);
 		Host.Run(12);
 		Assert.False(level.clockMechanism.activeSelf);
-		// The key's rotation script is not in src: its StopRotationAnimation has no receiver.
-		Assert.All(errors, e => Assert.Contains("StopRotationAnimation", e));
+		Assert.Empty(errors);
 	}
 
 	[Fact]

@@ -200,10 +200,10 @@ public class PropsTests : EngineTest
 		AIPatrolController enemy = EnemyTests.Enemy(false, new Vector3(-1, 0, 3));
 		foreach (Component c in new Component[] { wall, far, enemy }) c.gameObject.SetActive(true);
 		// The bomb's template, far below, and its spawner, which puts a copy half a metre above itself.
-		GameObject bomb = Make("Bomb", typeof(SphereCollider), typeof(ExplosiveController), typeof(Probe));
+		GameObject bomb = Make("Bomb", typeof(SphereCollider), typeof(ExplosiveController));
 		bomb.transform.position = new Vector3(0, -50, 0);
 		bomb.GetComponent<ExplosiveController>().explosionParticles = new GameObject("Blast");
-		Make("Mesh", typeof(MeshRenderer)).transform.parent = bomb.transform;
+		Make("Mesh", typeof(MeshRenderer), typeof(RotateOverAxis)).transform.parent = bomb.transform;
 		Make("Light", typeof(Light)).transform.parent = bomb.transform;
 		ExplosivesSpawner spawner = EnemyTests.Inactive<ExplosivesSpawner>("BombSpawner", new Vector3(0, 0, 2));
 		spawner.objectToSpawn = bomb;
@@ -215,8 +215,17 @@ public class PropsTests : EngineTest
 
 		wall.Hit(1);
 		Assert.True(wall.animation.IsPlaying("DestroyPart1"));
+		Transform mesh = copy.transform.Find("Mesh");
+		Quaternion before = mesh.rotation;
+		Host.Step(0.1f);
+		float idleSpin = Quaternion.Angle(before, mesh.rotation);
 		copy.SendMessage("PickedUpObject");
-		Host.Run(9.4f);
+		Host.Run(9.2f);
+		before = mesh.rotation;
+		Host.Step(0.1f);
+		// Armed, the bomb spins faster and faster until it goes off.
+		Assert.True(Quaternion.Angle(before, mesh.rotation) > 2 * idleSpin);
+		Host.Step(0.1f);
 		Assert.True(wall);
 		Host.Run(0.2f);
 		Assert.Equal(98, player.combat.health);

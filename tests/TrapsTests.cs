@@ -99,7 +99,7 @@ public class TrapsTests : EngineTest
 		EnemyBombController bomb = EnemyTests.Inactive<EnemyBombController>("EnemyBomb", new Vector3(4, 0.3f, 1.5f));
 		bomb.gameObject.AddComponent<SphereCollider>();
 		bomb.gameObject.AddComponent<Rigidbody>();
-		bomb.gameObject.AddComponent<EnemyTests.Probe>();
+		bomb.gameObject.AddComponent<RotateOverAxis>();
 		bomb.explosionParticles = new GameObject("Blast");
 		AIPatrolController enemy = EnemyTests.Enemy(false, new Vector3(5, 0, 3));
 		bomb.gameObject.SetActive(true);

@@ -89,7 +89,8 @@ public struct Vector3 {
 		float angle = Angle(da, db);
 		if (angle < 1e-3f) return Lerp(from, to, t);
 		Vector3 axis = Cross(da, db);
-		if (axis.sqrMagnitude < 1e-10f) axis = Cross(da, Mathf.Abs(da.y) < 0.9f ? up : right);
+		// Opposite vectors turn about an axis at right angles to from: the vertical for a horizontal from.
+		if (axis.sqrMagnitude < 1e-10f) axis = Mathf.Abs(da.y) < 0.9f ? Cross(da, Cross(up, da)) : Cross(da, right);
 		return Quaternion.AngleAxis(angle * t, axis) * da * (ma + (mb - ma) * t);
 	}
 
