@@ -8,14 +8,14 @@ public class RotateOverAxis : MonoBehaviour
 {
 	public Vector3 rotationAxis = Vector3.forward;
 	public float desiredRotationSpeed = 90.0f;
-	private float accelerationStartTime = -1.0f;
+	private float accelerationStartTime;
 	private float accelerationDuration;
 
 	public virtual void Update()
 	{
 		float speed = desiredRotationSpeed;
 		// An armed bomb's spin speeds up until it goes off: up to four times as fast at the end.
-		if (accelerationStartTime >= 0.0f)
+		if (accelerationDuration > 0.0f)
 			speed *= 1.0f + 3.0f * Mathf.Clamp01((Time.time - accelerationStartTime) / accelerationDuration);
 		// Scaled time, so the spin stops while the game is paused.
 		transform.Rotate(rotationAxis * speed * Time.deltaTime);
@@ -25,7 +25,7 @@ public class RotateOverAxis : MonoBehaviour
 	public virtual void AccelerateAxisRotation(float seconds)
 	{
 		accelerationStartTime = Time.time;
-		accelerationDuration = Mathf.Max(seconds, 0.0001f);
+		accelerationDuration = seconds;
 	}
 
 	/// <summary>The spin stops.</summary>
