@@ -51,9 +51,8 @@ public class ArmjobPlanetPart2_DoctorDietrichLeavingCinematic : SimpleCinematic
 
         if (shipEvilRotating && !shipEvilDisapeared)
         {
-            // fixedDeltaTime is used inside Update, so the spin rate follows the physics step and
-            // not the frame time.
-            shipEvil.transform.Rotate(Vector3.one, Time.fixedDeltaTime * 10);
+            // Spins at 10 degrees per second, whatever the frame rate.
+            shipEvil.transform.Rotate(Vector3.one, Time.deltaTime * 10);
 
             // Shrinks at 0.1 per second from the scale at the hit; for example, a base scale of 2
             // reaches 0 after 20 seconds.

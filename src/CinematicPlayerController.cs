@@ -62,12 +62,12 @@ public class CinematicPlayerController :  MonoBehaviour{
 	}
 	
 	/// <summary>
-	/// Keeps whatever end message an earlier call set, so that message is sent when this action
-	/// ends.
+	/// Plays an action with no end message; one that an earlier action set is dropped.
 	/// </summary>
 	public void PlayAction(string actionName) {
 		actionAnimationName = actionName;
 		mAnimator.SetBool(actionAnimationName, true);
+		messageOnEndAction = null;
 		currentState = EPlayerCinematicState.eCINEMATIC_ACTION;
 	}
 	

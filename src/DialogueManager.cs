@@ -14,6 +14,7 @@ public class Dialogue
     public string text;
     public bool startOfSequence;
     public CustomTarget messageAfterSeen;
+    public Dialogue Copy() { return (Dialogue)MemberwiseClone(); }
 }
 [Serializable]
 public class DialogueManager : MonoBehaviour
@@ -81,9 +82,8 @@ public class DialogueManager : MonoBehaviour
         {
             obj = RuntimeServices.Coerce(obj, typeof(Dialogue));
         }
-        Dialogue dialogue = (Dialogue)obj;
-        // The queued object is the shared table entry, so these flags overwrite any earlier
-        // queueing of the same line.
+        // Each queueing gets its own copy of the table entry, so its flags are its own.
+        Dialogue dialogue = ((Dialogue)obj).Copy();
         dialogue.startOfSequence = startOfSequence;
         dialogue.messageAfterSeen = messageAfterSeend;
         dialogQueue.Enqueue(dialogue);

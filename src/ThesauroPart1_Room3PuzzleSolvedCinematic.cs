@@ -54,7 +54,7 @@ public class ThesauroPart1_Room3PuzzleSolvedCinematic : SimpleCinematic
 	  // 2.- Activar el material del agua limpia
 	   
 	  temporalColor = cleanWaterRenderer.material.color;
-	  temporalColor.a = 45f;
+	  temporalColor.a = 1f;
 	  
 	  iTweenHashtable = iTween.Hash("color", temporalColor, "time", materialsFadeTime, "easetype", iTween.EaseType.linear, 
 			            "oncompletetarget", gameObject, "oncomplete", "WaterClean");
@@ -85,7 +85,7 @@ public class ThesauroPart1_Room3PuzzleSolvedCinematic : SimpleCinematic
 
 	public virtual void WaterClean ()
 	{
-		toxicWaterRenderer.gameObject.SetActive(true);
+		toxicWaterRenderer.gameObject.SetActive(false);
 		
 		// The camera returns to third person once the cinematic is over.
 		ForceCameraModeToRestore(ECameraMode.eMODE_THIRDPERSON);	

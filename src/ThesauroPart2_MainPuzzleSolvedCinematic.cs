@@ -65,7 +65,7 @@ public class ThesauroPart2_MainPuzzleSolvedCinematic : SimpleCinematic
 	  {
 	    cleanWaterRenderer.gameObject.SetActive(true);
 		temporalColor = cleanWaterRenderer.material.color;
-	    temporalColor.a = 45f;
+	    temporalColor.a = 1f;
 	  
 	    iTweenHashtable = iTween.Hash("color", temporalColor, "time", materialsFadeTime, "easetype", iTween.EaseType.linear); 
 	  

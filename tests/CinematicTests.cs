@@ -229,6 +229,14 @@ public class CinematicTests : EngineTest
 		Host.Step(1 / 30f);
 		Assert.Equal(new[] { "reached", "action ended" }, log.got);
 		Assert.Equal(EPlayerCinematicState.eCINEMATIC_MOVEMENT, GameUtils.cinematicPlayerController.currentState);
+		// An action played with no end message sends none when it ends.
+		GameUtils.cinematicPlayerController.PlayAction("PickUp");
+		animator.CrossFade("Base Layer.PickUp", 0.1f);
+		Host.Run(0.5f);
+		animator.CrossFade("Base Layer.Idle", 0.1f);
+		Host.Step(1 / 30f);
+		Assert.Equal(new[] { "reached", "action ended" }, log.got);
+		Assert.Equal(EPlayerCinematicState.eCINEMATIC_MOVEMENT, GameUtils.cinematicPlayerController.currentState);
 		Assert.Empty(errors);
 	}
 
