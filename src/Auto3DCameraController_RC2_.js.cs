@@ -75,6 +75,7 @@ public class Auto3DCameraController : MonoBehaviour {
 		ready 	= false;
 		finished = false;
 		snapped	= false;
+		accelerationTimer = 0;
 
 		
 		currentAuto3DCameraState = EAuto3DCameraState.eSTATE_PRE_ZOOM_IN;

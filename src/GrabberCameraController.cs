@@ -41,7 +41,7 @@ public class GrabberCameraController : MonoBehaviour {
 	}	
 	
 	/// <summary>
-	/// Height comes from the current camera y plus the offset, so each frame raises y by offset.y.
+	/// Height is the current camera y, which already holds the offset; only x and z take it.
 	/// Example: player at (0,0,0), reach 4, target at (10,0,0): camera x,z become 4,0.
 	/// </summary>
 	public virtual Vector3 CalcGoalPosition(){
@@ -58,7 +58,7 @@ public class GrabberCameraController : MonoBehaviour {
 			p.z = GameUtils.playerTransform.position.z + maxDistanceToPlayer * directionToTarget.z;
 		}
 
-		p += offset;
+		p += new Vector3(offset.x, 0, offset.z);
 		return p;
 	}
 	

@@ -317,13 +317,15 @@ public class GrabberController : MonoBehaviour
 	public virtual void Deactivate()
 	{
 		// An object in PLAY is dropped and released later, when it lands. Any other active state
-		// is ended at once. In FALLING this unmarks and deactivates immediately.
+		// is ended at once, stopping a lift just begun. In FALLING this unmarks and deactivates
+		// immediately.
 		if (currentGrabberControllerState == EGrabberControllerState.eSTATE_PLAY)
 		{
 			DropIt();
 		}
 		else if (currentGrabberControllerState != EGrabberControllerState.eSTATE_DISABLED)
 		{
+			iTween.StopByName(gameObject, "LiftingEffect");
 			UnmarkSelectableObjects();
 			NotifyDeactivation();
 		}

@@ -120,8 +120,9 @@ public partial class InputManager : MonoBehaviour
 					HandleTwoFingersGestures();
 		    }
 			// INPUT for cinematic and travel levels
-			else if(touch.tapCount == 2)
-				StartCoroutine(levelManager.OnDoubleTap(touchPosition));
+			// The second tap counts once, when it ends, however many frames it lasts.
+			else if(touch.tapCount == 2 && touch.phase == TouchPhase.Ended)
+				StartCoroutine(levelManager.OnDoubleTap(touch.position));
 		}
 		
 		// Pinch speed decays every frame, even with no touch. At timeDelta 0.02 it keeps 90% per

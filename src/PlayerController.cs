@@ -905,7 +905,7 @@ public class PlayerController : MonoBehaviour
 			// becomes the throw target.
 			this.ray = GameUtils.mainCamera.ScreenPointToRay(screenPosition);
 			if(Physics.Raycast(this.ray, out this.rayCastHit, GameConstants.MAX_RAY_DIST, this.rayCastingLayers) &&
-			   this.rayCastHit.collider.gameObject != this.targetPickableObject)
+			   this.rayCastHit.collider.gameObject != this.targetPickableObject.gameObject)
 				this.BeginThrowAnimation(this.rayCastHit.point);
 		}
 	}

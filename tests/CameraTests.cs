@@ -73,6 +73,21 @@ public class CameraTests : EngineTest
 	}
 
 	[Fact]
+	public void GrabberCameraHoldsTheHeightThatTheOffsetGaveIt()
+	{
+		LoadLevel();
+		((ThirdPersonCameraController) Rig.GetComponent(typeof(ThirdPersonCameraController))).offset = new Vector3(0, 1, -5);
+		Host.Run(2.0f);
+		Near(new Vector3(0, 6.5f, -5), Rig.position);
+		Transform box = Make("Box").transform;
+		box.position = new Vector3(1, 0, 1);
+		GameUtils.cameraManager.SetCameraMode(ECameraMode.eMODE_GRABBER, box);
+		Host.Run(2.0f);
+		Near(new Vector3(1, 6.5f, -4), Rig.position);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void ZoomRailRaisesTheCameraAlongItsAxisWhileThePlayerIsOnIt()
 	{
 		LoadLevel();

@@ -237,6 +237,26 @@ public class ItemsTests : EngineTest
 	}
 
 	[Fact]
+	public void GlassesTakenOffAndPutOnAgainFlyInAsSlowlyAsTheFirstTime()
+	{
+		Level(() => Puzzle());
+		Auto3DController glasses = Equip(Glasses).GetComponent<Auto3DController>();
+		Auto3DCameraController camera = GameUtils.cameraController.GetComponent<Auto3DCameraController>();
+		int[] flyIn = new int[2];
+		for (int run = 0; run < 2; run++) {
+			Press();
+			flyIn[run] = Frames(1.0f, () => camera.currentAuto3DCameraState == EAuto3DCameraState.eSTATE_PRE_ZOOM_IN);
+			Assert.Equal(EAuto3DControllerState.eSTATE_PLAY, glasses.currentAuto3DControllerState);
+			Press();
+			Host.Run(5.0f);
+			Assert.Equal(EAuto3DControllerState.eSTATE_DISABLED, glasses.currentAuto3DControllerState);
+		}
+		Assert.InRange(flyIn[0], 4, 10);
+		Assert.Equal(flyIn[0], flyIn[1]);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void ASolvedPuzzleFailsAndLeavingItsTriggerForgetsIt()
 	{
 		Auto3DPuzzleController puzzle = null;

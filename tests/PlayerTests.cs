@@ -14,6 +14,13 @@ public class HitCounter : MonoBehaviour
 	void ReachedGoalPosition(GameObject box) { goalBox = box; }
 }
 
+/// <summary>A level that counts the double taps its input manager hands it.</summary>
+public class DoubleTapCounter : LevelManager
+{
+	public int doubleTaps;
+	public override System.Collections.IEnumerator OnDoubleTap(Vector3 touchPosition) { doubleTaps++; yield break; }
+}
+
 /// <summary>The player's jobs in the level the start builds. The Animator has no controller: the tests play its states
 /// as the player's would. There is no root motion, gravity or collision response: the tests move what must get somewhere.</summary>
 public class PlayerTests : EngineTest
@@ -178,6 +185,25 @@ public class PlayerTests : EngineTest
 		Host.Run(0.3f);
 		Assert.Equal("LoadingScreen", Application.loadedLevelName);
 		Assert.Equal("MainMenu", PlayerPrefs.GetString("CurrentLevel"));
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void ASecondTapHeldForSomeFramesIsOneDoubleTap()
+	{
+		Make("GameManager", typeof(GameManager));
+		GameObject go = new GameObject("LevelManager");
+		go.SetActive(false);
+		DoubleTapCounter level = go.AddComponent<DoubleTapCounter>();
+		level.levelType = ELevelType.eCINEMATIC_SEQUENCE;
+		On(go);
+		Make("InputManager", typeof(InputManager));
+		Step();
+		Vector2 p = new Vector2(500, 400);
+		Finger(Began, p, taps: 2);
+		for (int i = 0; i < 5; i++) Finger(Stationary, p, taps: 2);
+		Finger(Ended, p, taps: 2);
+		Assert.Equal(1, level.doubleTaps);
 		Assert.Empty(errors);
 	}
 
