@@ -118,6 +118,13 @@ public class AnimatedButtonController : MonoBehaviour
 						controlTimer = 0;
 					}
 				}
+				// Without a timer, the release turns it off at once.
+				else if (wasReleased)
+				{
+					currentState = EButtonState.eSTATE_SWITCHING_OFF;
+					mAnimation.Play(animationOff, PlayMode.StopAll);
+					AudioController.Play(audioSource, soundOff);
+				}
 				break;
 			case EButtonState.eSTATE_SWITCHING_OFF:
 				if (!mAnimation.IsPlaying(animationOff))

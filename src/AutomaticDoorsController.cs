@@ -102,9 +102,8 @@ public class AutomaticDoorsController : MonoBehaviour
 	
 	void OnTriggerExit(Collider other)
 	{		
-		// Leaving while the doors are still opening does not queue a close, so they stay open
-		// until the next exit.
-		if(state == EGateState.eDOORS_OPENED && other.gameObject == instigator)
+		// Leaving while the doors are still opening queues the close too; the gate runs it once open.
+		if((state == EGateState.eDOORS_OPENED || state == EGateState.eDOORS_OPENING) && other.gameObject == instigator)
 		{
 			
 			if( timeToWaitBeforeClosing > 0)

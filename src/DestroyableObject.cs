@@ -44,7 +44,7 @@ public class DestroyableObject : MonoBehaviour
 			if(life > 0)
 			{
 				// 2) Do destruction animations
-				Instantiate(hitParticles,mTransform.position,Quaternion.identity);
+				if(hitParticles) Instantiate(hitParticles,mTransform.position,Quaternion.identity);
 				if(mAnimation) mAnimation.Play("DestroyPart" + destructionAnimationPart);
 				// Each non-lethal hit advances the clip suffix: DestroyPart1, DestroyPart2, ...
 				destructionAnimationPart++;
@@ -59,6 +59,9 @@ public class DestroyableObject : MonoBehaviour
 	
 	void Destroy()
 	{
+		// Set at once: a disappearing object is only removed at the end of the frame.
+		isDestroyed = true;
+		
 		// 1) Do destruction animations
 		if(destroyParticles)
 			Instantiate(destroyParticles,mTransform.position,Quaternion.identity);
@@ -68,9 +71,6 @@ public class DestroyableObject : MonoBehaviour
 		else
 		{
 			if(mAnimation) mAnimation.Play("DestroyPart" + destructionAnimationPart);
-			// Set only on this branch; the disappearing branch relies on the object being removed
-			// instead.
-			isDestroyed = true;
 		}
 			
 		// 2) Broadcast message to let everyone know this just exploded

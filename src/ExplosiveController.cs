@@ -150,8 +150,10 @@ public class ExplosiveController : MonoBehaviour
 	
 	void Explode()
 	{		
-		// Set first so OnHitSomething during the explosion cannot run Explode twice.
+		// Set first so OnHitSomething during the explosion cannot run Explode twice; the fuse's swell
+		// is stopped so that its end cannot either, after an explosion on impact.
 		didExplode = true;
+		iTween.StopByName(gameObject,"ExplosiveScaleTweener");
 		
 		explosionParticlesInstance = (GameObject)Instantiate(explosionParticles, mTransform.position,Quaternion.identity);
 		AudioController.Play(explosionAudioSource);

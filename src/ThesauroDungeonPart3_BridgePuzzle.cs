@@ -40,12 +40,16 @@ public class ThesauroDungeonPart3_BridgePuzzle : MonoBehaviour {
 
 	public virtual void Awake () 
 	{
-		// Jump spots start without targets, so the south side cannot be jumped until its button is
+		// Jump spots start without targets, so neither side can be jumped until its button is
 		// pressed.
 		southJumpSpot1.jumpMatchTarget = null;
 		southJumpSpot2.jumpMatchTarget = null;
 		southJumpSpot3.jumpMatchTarget = null;
 		southJumpSpot4.jumpMatchTarget = null;
+		northJumpSpot1.jumpMatchTarget = null;
+		northJumpSpot2.jumpMatchTarget = null;
+		northJumpSpot3.jumpMatchTarget = null;
+		northJumpSpot4.jumpMatchTarget = null;
 		
 		southFloatingPlatformOriginPositionY = southFloatingPlatform.transform.position.y;
 		// The lifted height is fixed at Awake; e.g. a platform at y 1.0 rises to 3.4 and drops

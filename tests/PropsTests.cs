@@ -108,6 +108,13 @@ public class PropsTests : EngineTest
 		Assert.Equal(new[] { "On", "TimedOut" }, probe.got);
 		Host.Run(1);
 		Assert.Equal(new[] { "On", "TimedOut", "Released" }, probe.got);
+		// Without a timer, stepping off releases it at once.
+		button.hasTimer = false;
+		player.transform.position = new Vector3(3, 0, 0);
+		Host.Run(1.2f);
+		player.transform.position = Vector3.zero;
+		Host.Run(1.2f);
+		Assert.Equal(new[] { "On", "TimedOut", "Released", "On", "Released" }, probe.got);
 		Assert.Empty(errors);
 	}
 
@@ -134,6 +141,14 @@ public class PropsTests : EngineTest
 		Host.Run(0.5f);
 		Assert.True(doors.isOpened);
 		Host.Run(0.2f);
+		Assert.False(doors.isOpened);
+		// Left while still opening, they close after their wait all the same.
+		Host.Run(0.5f);
+		player.transform.position = new Vector3(-4, 0, 1);
+		Host.Run(0.1f);
+		Assert.True(doors.isOpened && doors.IsPlaying());
+		player.transform.position = Vector3.zero;
+		Host.Run(1);
 		Assert.False(doors.isOpened);
 
 		// A gate told to close while opening closes once open; its blocking collider follows at once.
@@ -237,6 +252,42 @@ public class PropsTests : EngineTest
 		Host.Run(1.1f);
 		Assert.True(copy.collider.enabled && copy.transform.localScale == Vector3.one);
 		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void ABombThatGoesOffOnImpactLateInItsFuseExplodesOnce()
+	{
+		EnemyTests.Level();
+		DestroyableObject wall = Box<DestroyableObject>("Wall", new Vector3(1, 0, 3), false);
+		wall.life = 5;
+		wall.gameObject.SetActive(true);
+		GameObject bomb = Make("Bomb", typeof(SphereCollider), typeof(ExplosiveController));
+		bomb.transform.position = new Vector3(0, 0, 2);
+		bomb.GetComponent<ExplosiveController>().explosionParticles = new GameObject("Blast");
+		Make("Mesh", typeof(MeshRenderer), typeof(RotateOverAxis)).transform.parent = bomb.transform;
+		Make("Light", typeof(Light)).transform.parent = bomb.transform;
+		Host.Step(1 / 30.0f);
+		bomb.SendMessage("PickedUpObject");
+		Host.Run(9);
+		// It hits something half a second before its swell would end it.
+		bomb.SendMessage("OnHitSomething");
+		Host.Run(0.7f);
+		Assert.Equal(3, wall.life);
+		Host.Run(0.5f);
+		Assert.True(bomb.collider.enabled);
+		Assert.Null(GameObject.Find("Blast(Clone)"));
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void AWallWithNoHitParticlesStillPlaysItsHitClip()
+	{
+		EnemyTests.Level();
+		DestroyableObject wall = Box<DestroyableObject>("Wall", new Vector3(1, 0, 3), false, typeof(Animation));
+		wall.life = 3;
+		wall.gameObject.SetActive(true);
+		wall.Hit(1);
+		Assert.True(wall.animation.IsPlaying("DestroyPart1"));
 	}
 
 	[Fact]

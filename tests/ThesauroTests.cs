@@ -290,7 +290,9 @@ public class ThesauroTests : EngineTest
 		bridge.southJumpSpot1 = bridge.southJumpSpot2 = bridge.southJumpSpot3 = bridge.southJumpSpot4 = JumpSpot(r);
 		bridge.northJumpSpot1 = bridge.northJumpSpot2 = bridge.northJumpSpot3 = bridge.northJumpSpot4 = JumpSpot(r);
 		bridge.southMatchTarget1 = bridge.southMatchTarget2 = bridge.southMatchTarget3 = bridge.southMatchTarget4 = Add<MatchTarget>(r);
+		bridge.northMatchTarget1 = bridge.northMatchTarget2 = bridge.northMatchTarget3 = bridge.northMatchTarget4 = Add<MatchTarget>(r);
 		bridge.southJumpSpot1.jumpMatchTarget = bridge.southMatchTarget1;
+		bridge.northJumpSpot1.jumpMatchTarget = bridge.northMatchTarget1;
 		ThesauroPart3_RoomXPuzzle roomX = Add<ThesauroPart3_RoomXPuzzle>(r);
 		ThesauroPart2_OpenExitGateCinematic solved = Cine<ThesauroPart2_OpenExitGateCinematic>(r);
 		solved.exitGate = Gate(r);
@@ -315,8 +317,12 @@ public class ThesauroTests : EngineTest
 		bridge.gameObject.SetActive(true);
 		r.gameObject.SetActive(true);
 		Host.Run(0.5f);
-		// The south button lifts its platform 2.4 and gives its jump spots their targets; released, both go.
+		// Neither side's jump spots have targets till its button is pressed.
 		Assert.Null(bridge.southJumpSpot1.jumpMatchTarget);
+		Assert.Null(bridge.northJumpSpot1.jumpMatchTarget);
+		bridge.SendMessage("OnNorthButtonPressed");
+		Assert.Same(bridge.northMatchTarget1, bridge.northJumpSpot1.jumpMatchTarget);
+		// The south button lifts its platform 2.4 and gives its jump spots their targets; released, both go.
 		bridge.SendMessage("OnSouthButtonPressed");
 		Assert.Same(bridge.southMatchTarget1, bridge.southJumpSpot4.jumpMatchTarget);
 		Host.Run(1.5f);
