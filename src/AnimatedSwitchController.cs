@@ -99,6 +99,7 @@ public class AnimatedSwitchController : MonoBehaviour
 				if (!mAnimation.IsPlaying(animationOn))
 				{
 					currentState = ESwitchState.eSTATE_ON;
+					controlTimer = 0;
 					
 					for(int i = 0; i < messagesOnTurnedOn.Length; ++i)
 					{

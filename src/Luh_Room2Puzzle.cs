@@ -35,7 +35,7 @@ public class Luh_Room2Puzzle : MonoBehaviour
 					iTween.MoveTo(objectiveCrate, iTween.Hash("position", pushableBoxTarget.transform.position, "time", .7f,"easetype", iTween.EaseType.linear));
 					
 					Vector3 rotation = new Vector3();
-					if(Mathf.Abs(objectiveCrate.transform.rotation.eulerAngles.z) > 45)
+					if(Mathf.Abs((objectiveCrate.transform.rotation.eulerAngles.z + 180) % 360 - 180) > 45)
 					{
 						rotation = new Vector3(objectiveCrate.transform.rotation.eulerAngles.x, objectiveCrate.transform.rotation.eulerAngles.y, 90);
 					}

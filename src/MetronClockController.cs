@@ -33,15 +33,15 @@ public class MetronClockController : MonoBehaviour
 	{
 		minuteHandAngleTarget = angle;
 		
-		// The current angle is never updated, so this difference is always measured from the
-		// starting angle of zero.
+		// The time follows the turn from where the hand is now to the new angle.
 		float afrom = minuteHandAngleTarget - minuteHandAngleCurrent;
 		float timeForRotation = Mathf.Abs(afrom * kspeed * MINUTE_CLOCK_SPEED_FACTOR);
+		minuteHandAngleCurrent = minuteHandAngleTarget;
 		
 		// The looping sound runs until iTween's oncomplete calls StopAudioLoop, which plays the
 		// "on position" clip instead.
 		iTween.RotateTo(minuteClockHand, 
-						iTween.Hash("y", afrom, "easetype", iTween.EaseType.easeInOutSine, "time", timeForRotation, "oncomplete", "StopAudioLoop", "oncompletetarget", gameObject));
+						iTween.Hash("y", minuteHandAngleTarget, "easetype", iTween.EaseType.easeInOutSine, "time", timeForRotation, "oncomplete", "StopAudioLoop", "oncompletetarget", gameObject));
 		
 		// Start audio on loop
 		audioSource.loop = true;
@@ -54,8 +54,9 @@ public class MetronClockController : MonoBehaviour
 		
 		float afrom = hourHandAngleTarget - hourHandAngleCurrent;
 		float timeForRotation = Mathf.Abs(afrom * kspeed * HOUR_CLOCK_SPEED_FACTOR);
+		hourHandAngleCurrent = hourHandAngleTarget;
 		
-		iTween.RotateTo(hourClockHand, iTween.Hash("y", afrom, "easetype", iTween.EaseType.easeInOutSine, "time", timeForRotation, "oncomplete", "StopAudioLoop", "oncompletetarget", gameObject));
+		iTween.RotateTo(hourClockHand, iTween.Hash("y", hourHandAngleTarget, "easetype", iTween.EaseType.easeInOutSine, "time", timeForRotation, "oncomplete", "StopAudioLoop", "oncompletetarget", gameObject));
 		
 		// Start audio on loop
 		audioSource.loop = true;
