@@ -104,19 +104,19 @@ public class AudioController : MonoBehaviour {
 		// volume.
 		if (audioSource) {
 			audioSource.volume = from;
-			audioSource.Play();
+			PlayIfNotPlaying(audioSource);
 			Hashtable args = iTween.Hash("name", "AudioFadeIn", "volume", to, "time", time, "easetype", iTween.EaseType.linear);
 			iTween.AudioTo(audioSource.gameObject, args);
 		}
 	}
 	
 	/// <summary>
-	/// The fade starts from the current volume. Play restarts the source before the linear tween
-	/// runs.
+	/// The fade starts from the current volume. A source already playing fades on from where it
+	/// is; only a stopped one is started.
 	/// </summary>
 	public static void FadeOut(AudioSource audioSource, float to, float time) {
 		if (audioSource) {
-			audioSource.Play();
+			PlayIfNotPlaying(audioSource);
 			Hashtable args = iTween.Hash("name", "AudioFadeOut", "volume", to, "time", time, "easetype", iTween.EaseType.linear);
 			iTween.AudioTo(audioSource.gameObject, args);
 		}
@@ -127,7 +127,7 @@ public class AudioController : MonoBehaviour {
 	/// </summary>
 	public static void FadeOut(AudioSource audioSource, float time) {
 		if (audioSource) {
-			audioSource.Play();
+			PlayIfNotPlaying(audioSource);
 			Hashtable args = iTween.Hash("name", "AudioFadeOut", "volume", 0.0f, "time", time, "easetype", iTween.EaseType.linear);
 			iTween.AudioTo(audioSource.gameObject, args);
 		}

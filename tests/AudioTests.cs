@@ -64,6 +64,26 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
+	public void FadingOutAPlayingSourceFadesItFromWhereItIs()
+	{
+		// Three one-second sounds, 0.6 s in, faded out by each form of the fade-out: they end at their
+		// one second, not one second after the fade began.
+		AudioSource ambient = Source("Waterfall", false, typeof(AudioSourceController));
+		AudioSource music = Source("Music", false, typeof(MusicSource)), combat = Source("CombatMusic", false, typeof(MusicSource));
+		foreach (AudioSource s in new[] { ambient, music, combat }) s.gameObject.SetActive(true);
+		Host.Run(0.6f);
+		ambient.SendMessage("FadeOut");
+		music.GetComponent<MusicSource>().FadeOut(0.0f, 0.8f);
+		combat.GetComponent<MusicSource>().FadeOut(1.0f, 0.0f, 0.8f);
+		Host.Run(0.2f);
+		Assert.True(ambient.isPlaying && music.isPlaying && combat.isPlaying);
+		Assert.InRange(music.volume, 0.6f, 0.9f);
+		Host.Run(0.3f);
+		Assert.False(ambient.isPlaying || music.isPlaying || combat.isPlaying);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void PlayRulesPlayAtAPositionAndStopOnlyTheGivenClip()
 	{
 		AudioSource source = AudioController.InitAudioSource(Make("Speaker"));
