@@ -8,9 +8,9 @@ public class BossLifeBarController : BarController
 
 	public GameObject foreground;
 
-	private float currentHealth;
+	private float currentHealth = 1.0f;
 
-	private float maxHealth;
+	private float maxHealth = 1.0f;
 
 	private UISlicedSprite sprite;
 
@@ -23,7 +23,7 @@ public class BossLifeBarController : BarController
 	public override void Update ()
 	{
 		// Health ratio, clamped to 0..1; e.g. 30 of 120 gives a 0.25 width. Before SetParameters
-		// both values are zero.
+		// both values are one, a full bar.
 		currentSize = currentHealth / maxHealth;
 		currentSize = Mathf.Clamp(currentSize, 0.0f, BarController.MAX_SIZE);
 		displayingSize = Mathf.SmoothDamp(displayingSize, currentSize, ref dampingVelocity, dampingTime);

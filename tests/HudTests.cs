@@ -51,10 +51,9 @@ public class HudTests : EngineTest
 		Assert.Empty(errors);
 	}
 
-	[Fact]
-	public void BossBarShowsItsBossesHealthAndFadesOut()
+	/// <summary>A boss's life bar, 300 wide when full, with its background and foreground.</summary>
+	static BossLifeBarController BossBar()
 	{
-		Level();
 		GameObject bar = new GameObject("BossBar");
 		bar.transform.localScale = new Vector3(300, 20, 1);
 		bar.AddComponent<UISlicedSprite>();
@@ -63,6 +62,15 @@ public class HudTests : EngineTest
 		boss.background.AddComponent<UISprite>();
 		boss.foreground = new GameObject("Foreground");
 		boss.foreground.AddComponent<UISprite>();
+		return boss;
+	}
+
+	[Fact]
+	public void BossBarShowsItsBossesHealthAndFadesOut()
+	{
+		Level();
+		BossLifeBarController boss = BossBar();
+		GameObject bar = boss.gameObject;
 		boss.SetParameters(90.0f, 120.0f);
 		boss.SetActive();
 		Host.Run(1.0f);
@@ -74,6 +82,21 @@ public class HudTests : EngineTest
 		boss.Disable();
 		Host.Run(1.5f);
 		Assert.Equal(0.0f, ((UIWidget) boss.foreground.GetComponent(typeof(UIWidget))).alpha);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void BossBarRunningBeforeItsBossGivesValuesStaysFullUntilGiven()
+	{
+		// The bar's frames come before its boss's first SetParameters: it keeps its full size, a number.
+		Level();
+		BossLifeBarController boss = BossBar();
+		Host.Run(0.5f);
+		Assert.Equal(300.0f, boss.transform.localScale.x, 1);
+		boss.SetParameters(90.0f, 120.0f);
+		boss.SetActive();
+		Host.Run(1.0f);
+		Assert.Equal(225.0f, boss.transform.localScale.x, 1);
 		Assert.Empty(errors);
 	}
 
