@@ -37,6 +37,7 @@ public class MapCameraController : MonoBehaviour
 	private Camera mCamera;
 	[System.NonSerialized]
 	private static Vector3 verticalOffset = Vector3.zero;
+	private Vector3 objectivePosition;
 	
 	public virtual void Awake()
 	{
@@ -68,6 +69,9 @@ public class MapCameraController : MonoBehaviour
 		invScreenHeight = 1 / (float)Screen.height;
 		
 		AdjustCameraRect();
+
+		// Where the level puts the objective symbol; each show offsets it from here.
+		objectivePosition = mapSymbols.objectiveSymbolPrefab.transform.position;
 	}
 	
 	public virtual void LateUpdate()
@@ -308,9 +312,9 @@ public class MapCameraController : MonoBehaviour
 		verticalOffset = (mTransform.position.y - 10.0f) * Vector3.up;
 
 				mapSymbols.playerSymbolPrefab.transform.position =  GameUtils.playerTransform.position + verticalOffset;
-			// The offset is added to the objective's current position, so every show raises it
-			// again.
-			mapSymbols.objectiveSymbolPrefab.transform.position = mapSymbols.objectiveSymbolPrefab.transform.position + verticalOffset;
+			// The offset is added to the objective's position as the level placed it, so every show
+			// puts it at the same height.
+			mapSymbols.objectiveSymbolPrefab.transform.position = objectivePosition + verticalOffset;
 	}
 
 	public virtual void OnHideEvent()

@@ -239,13 +239,15 @@ public class PauseMenuController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// This method disables both UIPanels, clears isShowing and resumes the game. Start calls it
-	/// too, so play begins unpaused with the menu hidden.
+	/// This method disables both UIPanels and the open tab's panel with its colliders, clears
+	/// isShowing and resumes the game. Start calls it too, so play begins unpaused with the menu
+	/// hidden.
 	/// </summary>
 	public	virtual void	OnMenuFadedOutEvent() {
 		
 		((UIPanel)backgroundPanel.GetComponent(typeof(UIPanel))).enabled = false;
 		((UIPanel)foregroundPanel.GetComponent(typeof(UIPanel))).enabled = false;
+		ActivatePauseMenuUIPanel(currentPanel, false);
 		
 		isShowing = false;
 		

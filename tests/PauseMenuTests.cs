@@ -213,6 +213,31 @@ public class PauseMenuTests : EngineTest, IDisposable
 	}
 
 	[Fact]
+	public void HidingTheMenuTurnsTheOpenTabOffWithItsColliders()
+	{
+		PauseMenuController menu = Level();
+		PlayerPrefs.SetInt("HasTreasure_Treasure01", 1);
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		menu.SendMessage("OnTreasuresPanelButtonEvent");
+		Host.Run(0.5f);
+		UIPanel treasures = Panel(menu, EPauseMenuPanelType.eTREASURES_PANEL);
+		Collider found = treasures.transform.Find("Treasure01").collider;
+		Assert.True(treasures.enabled && found.enabled);
+
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		Assert.False(menu.isShowing);
+		Assert.False(treasures.enabled);
+		Assert.False(found.enabled);
+		// Shown again, the tab opens with its collider.
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		Assert.True(treasures.enabled && found.enabled);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void MapPanelCentresOnThePlayerAndIsDraggedAndPinched()
 	{
 		PauseMenuController menu = Level();
@@ -252,6 +277,29 @@ public class PauseMenuTests : EngineTest, IDisposable
 		}
 		Host.SetTouches();
 		Assert.InRange(camera.orthographicSize, map.mapCamera.GetComponent<MapCameraController>().minOrthographicSize, size - 0.5f);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void MapShownAgainPutsTheObjectiveSymbolAtTheSameHeight()
+	{
+		PauseMenuController menu = Level();
+		MapPanelController map = (MapPanelController) Panel(menu, EPauseMenuPanelType.eMAP_PANEL).GetComponent(typeof(MapPanelController));
+		Transform objective = map.mapCamera.GetComponent<MapCameraController>().mapSymbols.objectiveSymbolPrefab.transform;
+		Vector3 placed = objective.position;
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		menu.SendMessage("OnMapPanelButtonEvent");
+		Host.Run(0.5f);
+		// The map camera is 30 up: the symbol sits 10 below it.
+		Assert.Equal(placed + new Vector3(0, 20, 0), objective.position);
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		Assert.False(map.mapCamera.activeSelf);
+		menu.SendMessage("OnPauseButtonEvent");
+		Host.Run(0.5f);
+		Assert.True(map.mapCamera.camera.enabled);
+		Assert.Equal(placed + new Vector3(0, 20, 0), objective.position);
 		Assert.Empty(errors);
 	}
 
