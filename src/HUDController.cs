@@ -264,6 +264,8 @@ public class HUDController : MonoBehaviour
 		}
 		else if (state == EHudControllerState.eSHOWING && showingType == ShowingType.TUTORIAL)
 		{
+			// The next tutorial of a sequence has the same item, so only its title changes.
+			currentTutorialTitleLabel.text = tuto.titletext;
 			state = EHudControllerState.eTWEENING_FOR_SHOWING;
 			OnTutorialTweenPositionEnded();
 		}

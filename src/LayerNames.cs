@@ -88,7 +88,7 @@ public class LayerNames : MonoBehaviour {
 		// GetComponentsInChildren also returns this transform, so the root is set twice, which
 		// does no harm.
 		objTransform.gameObject.layer = newLayer;
-		Transform[] objChilds = objTransform.GetComponentsInChildren<Transform>() as Transform[];
+		Transform[] objChilds = objTransform.GetComponentsInChildren<Transform>(true) as Transform[];
 		
 		Transform child = null;
 		

@@ -115,10 +115,10 @@ public class MathFunctions : MonoBehaviour {
 	// i found to do it is lerping and then increasing the val variable depending of how far is the value from the start position
 	// and the destination position (this is not really elegant but works :P). In conclusion, I call this function once per loop
 	// until the value acquires the desired destination	
-	public static float EaseIn(float from, float dest, float val, float duration)
+	public static float EaseIn(float from, float dest, ref float val, float duration)
 	{	
-		// The result uses val as given; val is a by-value copy, so the increment below does not
-		// reach the caller.
+		// The result uses val as given; the increment below goes back to the caller for the next
+		// call.
 		float result = from + (dest - from) * val;
 		
 		// Custom mathematical magic
@@ -129,7 +129,7 @@ public class MathFunctions : MonoBehaviour {
 	}
 	
 	// Same as EaseIn but reversed
-	public static float EaseOut(float from, float dest, float val, float duration)
+	public static float EaseOut(float from, float dest, ref float val, float duration)
 	{		
 		float result = from + (dest - from) * val;
 		

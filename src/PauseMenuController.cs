@@ -150,9 +150,11 @@ public class PauseMenuController : MonoBehaviour {
 		iconTween.Play(turnOn);
 		// When a panel turns off, its thumb tween is not reversed at once. A timer reverses it
 		// after one tween duration. Only one pending thumb is held in thumbTweenToDeactivate, so a
-		// second turn-off before the timer fires replaces the first.
+		// second turn-off before the timer fires reverses the first at once and replaces it.
 		if(!turnOn)
 		{
+			if (thumbTweenToDeactivate)
+				thumbTweenToDeactivate.Play(false);
 			thumbTweenToDeactivate = thumbTween;
 	        tweenerTimer.AddCallback(DeactivateThumbTween);
 	        tweenerTimer.SetTimerDuration(thumbTween.duration);
