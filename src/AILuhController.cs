@@ -97,9 +97,8 @@ public class AILuhController : MonoBehaviour
 				float m = (vMax - vMin) / (y1 - x1);
 				
 				float y = m * (x - x1);
-				// Only the added part is capped at vMax, so the final speed can reach vMin + vMax
-				// (4 with the defaults).
-				y = Mathf.Min(y, vMax);
+				// The added part is capped at vMax - vMin, so the final speed stays within vMax.
+				y = Mathf.Min(y, vMax - vMin);
 				
 				desiredVelocity = direction.normalized * (vMin + y);
 			}else if(directionSqrMagnitude < (repulseDistance * repulseDistance)){
@@ -254,8 +253,8 @@ public class AILuhController : MonoBehaviour
 	
 	public virtual void OnExitObstacle (AILuhObstacle obstacle)
 	{
-		// This clears whatever obstacle is stored, even if a different one was entered later.
-		currentObstacle = null;
+		// Only leaving the obstacle it is avoiding clears it, not leaving one entered earlier.
+		if(obstacle == currentObstacle) currentObstacle = null;
 	}
 
 	public virtual void OnDrawGizmosSelected ()

@@ -231,6 +231,8 @@ public class AILuhKingController : AIBase
 	
 	public virtual void OnExitObstacle (AILuhKingObstacle obstacle)
 	{
+		// Only leaving the obstacle it is avoiding clears it, not leaving one entered earlier.
+		if(obstacle != currentObstacle) return;
 		currentObstacle = null;
 		currentObstaclePosition = Vector3.zero;
 	}

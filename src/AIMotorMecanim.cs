@@ -264,10 +264,9 @@ public partial class AIMotorMecanim : MonoBehaviour
 	
 	public virtual void ForceStopMovement () 
 	{
-		// The animator is fed a positive speed of 0.1, while desiredSpeed stays at -0.1 for the
-		// next lerp.
+		// The animator is fed the stop value of -0.1 at once; the next lerp starts from it.
 		desiredSpeed = -0.1f;
-		moveSpeed = -desiredSpeed;
+		moveSpeed = desiredSpeed;
 		mAnimator.SetFloat("Speed", moveSpeed);
 		desiredDirection = Vector3.zero;
 	}

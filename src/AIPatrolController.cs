@@ -315,7 +315,7 @@ public class AIPatrolController : AIBase
 			mAnimator.SetBool("DetectTarget", false);            
 			currentState = nextStateAfterReaction;
 		}		
-		else if (currentAnimatorState.normalizedTime >= 0.8f) {			
+		else if (currentAnimatorState.nameHash == AIStates.ANIM_DETECT_TARGET_STATE && currentAnimatorState.normalizedTime >= 0.8f) {			
 			mAnimator.SetBool("DetectTarget", false);
             currentState = nextStateAfterReaction;
 		}
@@ -536,10 +536,10 @@ public class AIPatrolController : AIBase
 		bool seesTarget = false;		
 				
 		RaycastHit hit = new RaycastHit();
-		// The ray starts 1.5 m up and only along forward, so a wall is seen as blocking only when
-		// it lies straight ahead within fovDistance.
+		// The ray starts 1.5 m up and heads for the target at that height, so a wall between them
+		// within fovDistance blocks the sight.
 		Vector3 origin = mTransform.position + mTransform.up * 1.5f;
-		Vector3 direction = mTransform.forward;
+		Vector3 direction = combat.target.position - mTransform.position;
 		float distanceCollider = Mathf.Infinity;
 		if (Physics.Raycast(origin, direction, out hit, combat.fovDistance, LayerNames.GetLayerMask(LayerNames.Dungeon)))
 			distanceCollider = hit.distance;
@@ -590,13 +590,14 @@ public class AIPatrolController : AIBase
 	}
 	
 	/// <summary>
-	/// A non-dangerous enemy reacts to the player by playing its bus-stop action.
+	/// A non-dangerous enemy reacts to the player by playing its bus-stop action, or idles before
+	/// it has reached a bus stop.
 	/// </summary>
 	public virtual EAIState GetInteractionWithTarget() {
 		if (combat.isDangerous)
 			return combat.chasePlayer ? EAIState.eSTATE_CHASE : EAIState.eSTATE_TAKE_AIM;
 		else 
-			return EAIState.eSTATE_PLAY_ACTION;
+			return currentBusStop != null ? EAIState.eSTATE_PLAY_ACTION : EAIState.eSTATE_IDLE;
 	}
 	
 	public virtual void CheckIfShouldAttack () {
@@ -817,9 +818,8 @@ public class AIPatrolController : AIBase
 	
 	public virtual void OnExplosionHit (int damage) {
 	
-		// Explosions and bullets do not check the dying state, so they can call ReceiveMortalHit
-		// again on a dying enemy.
-		if (currentState != EAIState.eSTATE_HIT) {
+		// Ignored in the hit and dying states, so a dying enemy does not die again.
+		if (currentState != EAIState.eSTATE_HIT && currentState != EAIState.eSTATE_DYING) {
 			combat.health -= damage;
 	
 			if (combat.health <= 0)
@@ -831,7 +831,7 @@ public class AIPatrolController : AIBase
 
 	public virtual void OnBulletHit () {
 		
-		if (currentState != EAIState.eSTATE_HIT) {
+		if (currentState != EAIState.eSTATE_HIT && currentState != EAIState.eSTATE_DYING) {
 			// damage of bullet is 1
 			combat.health -= 1;
 		

@@ -123,9 +123,9 @@ public class AIThesauroBossController : MonoBehaviour
 				HandleLanding();
 				break;
 			case EThesauroBossState.eSTATE_CORPSE:
-				// This starts a new coroutine on every frame until the object is destroyed, so
-				// BossDefeated may be called more than once.
+				// Started once: idle stops the state machine while the coroutine waits.
 				StartCoroutine_Auto(HandleCorpse());
+				currentState = EThesauroBossState.eSTATE_IDLE;
 				break;
 			}
 		}
@@ -143,10 +143,8 @@ public class AIThesauroBossController : MonoBehaviour
 	public void HandleLookingForTarget()
 	{
 		RotateToTarget();
-		// The raw euler difference is not wrapped, so headings either side of 0/360 read as almost
-		// 360 degrees apart. The boss keeps turning until the two values actually meet.
-		Vector3 differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
-		if (Mathf.Abs(differenceRotation.y) < WALKING_CHASE_MAX_ANGLE)
+		// The angle between the two rotations, so headings either side of 0/360 read as close.
+		if (Quaternion.Angle(desiredRotation, mTransform.rotation) < WALKING_CHASE_MAX_ANGLE)
 		{
 			distanceToTargetXZ = MathFunctions.DistanceXZBetween(mTransform.position, targetTransform.position);
 			// When close it walks in; when farther than 8 units it taunts and then charges.
@@ -167,8 +165,7 @@ public class AIThesauroBossController : MonoBehaviour
 	public void HandleWalkingToTarget()
 	{
 		RotateToTarget();
-		Vector3 differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
-		if (Mathf.Abs(differenceRotation.y) < WALKING_CHASE_MAX_ANGLE)
+		if (Quaternion.Angle(desiredRotation, mTransform.rotation) < WALKING_CHASE_MAX_ANGLE)
 		{
 			distanceToTargetXZ = MathFunctions.DistanceXZBetween(mTransform.position, targetTransform.position);
 			if (distanceToTargetXZ > TAUNT_MIN_DISTANCE)
@@ -212,11 +209,10 @@ public class AIThesauroBossController : MonoBehaviour
 		if (currentAnimatorState.nameHash == ANIM_RUN)
 		{
 			RotateToTarget();
-			Vector3 differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
 			distanceToTargetXZ = MathFunctions.DistanceXZBetween(mTransform.position, targetTransform.position);
 			// Below 2.5 units, or once the player leaves the 45-degree cone, the charge ends and
 			// the boss goes back to re-aiming.
-			if (Mathf.Abs(differenceRotation.y) < RUNNING_CHASE_MAX_ANGLE && distanceToTargetXZ >= 2.5f)
+			if (Quaternion.Angle(desiredRotation, mTransform.rotation) < RUNNING_CHASE_MAX_ANGLE && distanceToTargetXZ >= 2.5f)
 			{
 				mTransform.position += mTransform.forward * runSpeed * Time.deltaTime;
 				if (currentBehaviour != EThesauroBossBehaviour.eBEHAVIOUR_1)
@@ -258,8 +254,7 @@ public class AIThesauroBossController : MonoBehaviour
 	{
 		RotateToTargetOnFlight();
 		AimTarget();
-		Vector3 differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
-		if (Mathf.Abs(differenceRotation.y) < FLYING_CHASE_MAX_ANGLE)
+		if (Quaternion.Angle(desiredRotation, mTransform.rotation) < FLYING_CHASE_MAX_ANGLE)
 		{
 			distanceToTargetXZ = MathFunctions.DistanceXZBetween(mTransform.position, targetTransform.position);
 			if (distanceToTargetXZ > FLYING_CHASE_MIN_DISTANCE)
@@ -330,13 +325,11 @@ public class AIThesauroBossController : MonoBehaviour
 	}
 	public void AimTarget()
 	{
-		Vector3 differenceRotation;
 		if (leftWeaponTransform)
 		{
 			// The gun tracks the player only while the body faces within 15 degrees of the target;
 			// otherwise it returns to the body's forward.
-			differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
-			if (Mathf.Abs(differenceRotation.y) < AIMING_MIN_ANGLE)
+			if (Quaternion.Angle(desiredRotation, mTransform.rotation) < AIMING_MIN_ANGLE)
 			{
 				Vector3 targetPosition = targetTransform.position;
 				Vector3 direction = targetPosition - leftWeaponTransform.position;
@@ -352,8 +345,7 @@ public class AIThesauroBossController : MonoBehaviour
 		}
 		if (rightWeaponTransform)
 		{
-			differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
-			if (Mathf.Abs(differenceRotation.y) < AIMING_MIN_ANGLE)
+			if (Quaternion.Angle(desiredRotation, mTransform.rotation) < AIMING_MIN_ANGLE)
 			{
 				Vector3 targetPosition = targetTransform.position;
 				Vector3 direction = targetPosition - rightWeaponTransform.position;
@@ -422,9 +414,8 @@ public class AIThesauroBossController : MonoBehaviour
 	{
 		mAnimator.SetBool("Run", false);
 		mAnimator.SetBool("Walk", false);
-		Vector3 differenceRotation = desiredRotation.eulerAngles - mTransform.rotation.eulerAngles;
 		// Only a roughly head-on hit makes the boss stop aiming during the post-hit pause.
-		if (Mathf.Abs(differenceRotation.y) < WALKING_CHASE_MAX_ANGLE)
+		if (Quaternion.Angle(desiredRotation, mTransform.rotation) < WALKING_CHASE_MAX_ANGLE)
 		{
 			mAnimator.SetBool("Aim", false);
 		}
@@ -478,7 +469,7 @@ public class AIThesauroBossController : MonoBehaviour
 		mAnimator.SetBool("Walk", false);
 		mAnimator.SetBool("Run", false);
 		mAnimator.SetBool("Taunt", false);
-		if (currentState != EThesauroBossState.eSTATE_FLYING && currentState != EThesauroBossState.eSTATE_IDLE)
+		if (currentState != EThesauroBossState.eSTATE_FLYING && currentState != EThesauroBossState.eSTATE_IDLE && currentState != EThesauroBossState.eSTATE_LIFTING && currentState != EThesauroBossState.eSTATE_LANDING)
 		{
 			currentState = EThesauroBossState.eSTATE_WALKING_TO_TARGET;
 		}
@@ -507,16 +498,17 @@ public class AIThesauroBossController : MonoBehaviour
 		AudioController.Play(voiceAudioSource, audioClips.hitAudioClip);
 		// Idle stops the state machine until the shake callback sets the landing state.
 		currentState = EThesauroBossState.eSTATE_IDLE;
+		// The health this hit left, as OnExplosionHit has already decremented it: 2 loses the left
+		// gun and 1 loses the right gun, even if another hit lands during the wait.
+		float hitHealth = health;
 		yield return new WaitForSeconds(0.75f);
-		// Health has already been decremented by OnExplosionHit: 2 loses the left gun and 1 loses
-		// the right gun.
-		if (health > 1 && health <= 2)
+		if (hitHealth > 1 && hitHealth <= 2)
 		{
 			Instantiate(weaponDestroyExplosion, leftWeaponTransform.position, Quaternion.identity);
 			Destroy(leftWeaponTransform.gameObject);
 			AudioController.Play(sfxAudioSource, audioClips.weaponExplosionAudioClip);
 		}
-		else if (health > 0 && health <= 1)
+		else if (hitHealth > 0 && hitHealth <= 1)
 		{
 			Instantiate(weaponDestroyExplosion, rightWeaponTransform.position, Quaternion.identity);
 			Destroy(rightWeaponTransform.gameObject);

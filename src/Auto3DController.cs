@@ -275,7 +275,7 @@ public class Auto3DController : MonoBehaviour
                             AudioController.PlayAtPosition(itemsManager.auto3DSuccessfullHit, Vector3.zero);
                             auto3DTarget.Disable();
                             effectiveWeakSpot.enabled = false;
-                            effectiveWeakSpot.effect.SetActive(false);
+                            if (effectiveWeakSpot.effect) effectiveWeakSpot.effect.SetActive(false);
                             weakSpotsDisabledCount++;
                             // Success needs as many hits as the objective has weak spots in total,
                             // disabled ones included; with 3 spots the third hit stuns the enemy.

@@ -59,17 +59,24 @@ public class WeakSpots : MonoBehaviour
 				
 				weakSpotsCandidates = (GameObject[])ParseXML();
 				
-				// One pooled particle effect is made per slot, hidden until Init places it.
+				// Init gives each slot a distinctly named spot, so there are no more slots than names.
+				weakSpotsCount = Mathf.Min(weakSpotsCount, new System.Collections.Generic.HashSet<string>(Array.ConvertAll(weakSpotsCandidates, c => c ? c.name : null)).Count);
+				
+				// One pooled particle effect is made per slot, if there is one, hidden until Init
+				// places it.
 				currentWeakSpots = new EffectiveWeakSpot[weakSpotsCount];
 			
 				for (int i = 0; i <currentWeakSpots.Length; i++)
 				{
 					currentWeakSpots[i] = new EffectiveWeakSpot();
-					currentWeakSpots[i].effect = (GameObject)Instantiate(weakSpotParticleEffect);
-					// The effects stay under the dynamic objects root until Init moves them onto a
-					// spot.
-					currentWeakSpots[i].effect.transform.parent = GameUtils.dynamicObjects.transform;
-					currentWeakSpots[i].effect.SetActive(false);
+					if (weakSpotParticleEffect)
+					{
+						currentWeakSpots[i].effect = (GameObject)Instantiate(weakSpotParticleEffect);
+						// The effects stay under the dynamic objects root until Init moves them onto
+						// a spot.
+						currentWeakSpots[i].effect.transform.parent = GameUtils.dynamicObjects.transform;
+						currentWeakSpots[i].effect.SetActive(false);
+					}
 				}
 		}
 		

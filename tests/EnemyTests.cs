@@ -126,6 +126,45 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ForcedToStopAWalkingGenericEnemyHaltsAtOnce()
+	{
+		Level();
+		AIPatrolController ai = Enemy(true, new Vector3(0, 0, 8), new Vector3(3, 0, 8));
+		ai.gameObject.SetActive(true);
+		Host.Run(1);
+		Assert.Equal(eSTATE_FOLLOW_WPT, ai.currentState);
+		ai.SetState(eSTATE_FORCED_IDLE);
+		Host.Step(1 / 30.0f);
+		Assert.True(ai.GetComponent<Animator>().GetFloat("Speed") <= 0);
+		Vector3 at = ai.transform.position;
+		Host.Run(1);
+		Assert.True(Vector3.Distance(at, ai.transform.position) < 0.05f);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void TheDetectReactionWaitsForItsAnimationAndAHarmlessEnemyWithNoBusStopYetIdles()
+	{
+		Level();
+		AIPatrolController ai = Enemy(false, new Vector3(0, 0, 3));
+		ai.combat.isDangerous = false;
+		GameUtils.playerTransform.position = new Vector3(0, 0, -20);
+		ai.gameObject.SetActive(true);
+		Animator animator = ai.GetComponent<Animator>();
+		animator.Play("Base Layer.Idle");
+		Host.Run(1);
+		// The player 3 m ahead: the looping idle is past 0.8 of its length, yet the reaction waits for its own clip.
+		GameUtils.playerTransform.position = Vector3.zero;
+		Assert.True(Until(ai, eSTATE_DETECT_TARGET, 0.4f));
+		Host.Run(0.2f);
+		Assert.Equal(eSTATE_DETECT_TARGET, ai.currentState);
+		animator.Play("Base Layer.DetectTarget");
+		Host.Run(1);
+		Assert.Equal(eSTATE_IDLE, ai.currentState);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
 	public void HitsKillItThenItDiesSendsItsDeathMessagesAndItsSpawnerSpawnsAnother()
 	{
 		Level();
@@ -306,16 +345,43 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
-	public void Auto3DMarksTheWeakSpotsTheXmlNamesThenLeavesItStunnedForAWhile()
+	public void AWallBetweenItAndThePlayerBlocksItsSightAndOneElsewhereDoesNot()
 	{
 		Level();
 		AIPatrolController ai = Enemy(false, new Vector3(0, 0, 8));
-		WeakSpots spots = ai.GetComponent<WeakSpots>();
-		spots.weakSpotsCount = 2;
-		spots.weakSpotParticleEffect = new GameObject("SpotFX");
-		foreach (string name in new[] { "WeakSpot01", "Head", "WeakSpot02" }) new GameObject(name).transform.parent = ai.transform;
 		ai.gameObject.SetActive(true);
 		Host.Step(1 / 30.0f);
+		BoxCollider wall = Make("Wall", typeof(BoxCollider)).GetComponent<BoxCollider>();
+		wall.gameObject.layer = LayerMask.NameToLayer("Dungeon");
+		// Off to its side, between it and the player.
+		wall.transform.position = new Vector3(1, 1.5f, 7);
+		GameUtils.playerTransform.position = new Vector3(2, 0, 6);
+		Assert.False(ai.SeesTarget(ESeeMethod.eALL_AROUND));
+		// Ahead of it, with the player behind it.
+		wall.transform.position = new Vector3(0, 1.5f, 7);
+		GameUtils.playerTransform.position = new Vector3(0, 0, 10);
+		Assert.True(ai.SeesTarget(ESeeMethod.eALL_AROUND));
+		Assert.Empty(errors);
+	}
+
+	/// <summary>An enemy, awake, with that many weak spots, their effect, and body parts of those names.</summary>
+	static AIPatrolController WithSpots(int count, GameObject effect, params string[] names)
+	{
+		AIPatrolController ai = Enemy(false, new Vector3(0, 0, 8));
+		ai.GetComponent<WeakSpots>().weakSpotsCount = count;
+		ai.GetComponent<WeakSpots>().weakSpotParticleEffect = effect;
+		foreach (string name in names) new GameObject(name).transform.parent = ai.transform;
+		ai.gameObject.SetActive(true);
+		Host.Step(1 / 30.0f);
+		return ai;
+	}
+
+	[Fact]
+	public void Auto3DMarksTheWeakSpotsTheXmlNamesThenLeavesItStunnedForAWhile()
+	{
+		Level();
+		AIPatrolController ai = WithSpots(2, new GameObject("SpotFX"), "WeakSpot01", "Head", "WeakSpot02");
+		WeakSpots spots = ai.GetComponent<WeakSpots>();
 		ai.SetAuto3DObjectiveState();
 		List<string> names = new List<string> { spots.currentWeakSpots[0].spot.name, spots.currentWeakSpots[1].spot.name };
 		names.Sort();
@@ -328,6 +394,20 @@ public class EnemyTests : EngineTest
 		Assert.Equal(eSTATE_STUNNED, ai.currentState);
 		Host.Run(0.4f);
 		Assert.Equal(eSTATE_IDLE, ai.currentState);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void MoreWeakSpotsThanTheXmlNamesAndNoEffectMarkEachNameOnce()
+	{
+		Level();
+		AIPatrolController ai = WithSpots(3, null, "WeakSpot01", "WeakSpot02");
+		WeakSpots spots = ai.GetComponent<WeakSpots>();
+		// Marking them would never end if a slot waited for a name not yet drawn.
+		System.Threading.Tasks.Task marking = System.Threading.Tasks.Task.Run(() => ai.SetAuto3DObjectiveState());
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => marking.IsCompleted, 5000) && marking.IsCompletedSuccessfully);
+		Assert.Equal(2, spots.currentWeakSpots.Length);
+		Assert.NotEqual(spots.currentWeakSpots[0].spot.name, spots.currentWeakSpots[1].spot.name);
 		Assert.Empty(errors);
 	}
 

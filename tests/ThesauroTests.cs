@@ -130,6 +130,84 @@ public class ThesauroTests : EngineTest
 		Assert.Empty(errors);
 	}
 
+	/// <summary>The boss at (0, 0, 6) in the start's level, idle and shielded, with both guns and its level script.</summary>
+	static AIThesauroBossController Boss()
+	{
+		Transform r = Level();
+		ThesauroBoss_LevelScript level = Add<ThesauroBoss_LevelScript>(r);
+		level.portalParticles = level.portalParticlesFlare = Add<ParticleSystem>(r);
+		level.levelMusic = Add<MusicSource>(r, typeof(AudioSource));
+		level.combatMusic = Add<MusicSource>(r, typeof(AudioSource));
+		level.aftermathMusic = Add<MusicSource>(r, typeof(AudioSource));
+		level.armjobSpikesBarrier = level.luhSpikesBarrier = level.metronSpikesBarrier = level.thesauroSpikesBarrier = Gate(r);
+		level.aftermathDialogues = Say("Aftermath");
+		GameObject go = Obj("Thesauro", r, typeof(Animator), typeof(AudioSource), typeof(AIThesauroBossController));
+		go.transform.position = new Vector3(0, 0, 6);
+		AIThesauroBossController ai = level.thesauroBoss = C<AIThesauroBossController>(go);
+		ai.levelScript = level;
+		ai.audioClips = new ThesauroBossAudioClips();
+		ai.movementAudioSource = ai.sfxAudioSource = ai.voiceAudioSource = C<AudioSource>(go);
+		ai.defensiveBarrier = Add<ThesauroBossDefensiveBarrier>(go.transform);
+		ai.landedParticles = ai.weaponDestroyExplosion = ai.deathExplosion = new GameObject("Fx");
+		ai.leftWeaponTransform = On("LeftGun", go.transform).transform;
+		ai.rightWeaponTransform = On("RightGun", go.transform).transform;
+		ai.centralWeaponParticles = Obj("CentralGunFx", r);
+		ai.fakeTransform = On("Fake", r).transform;
+		ai.lifeBarController = Bar(r, 400);
+		go.SetActive(true);
+		r.gameObject.SetActive(true);
+		Host.Step(1 / 30f);
+		return ai;
+	}
+
+	[Fact]
+	public void TheBossChargingAcrossHeadingZeroKeepsCharging()
+	{
+		AIThesauroBossController ai = Boss();
+		ai.transform.rotation = Quaternion.Euler(0, -3, 0);
+		GameUtils.playerTransform.position = new Vector3(0.5f, 0, 16);
+		ai.GetComponent<Animator>().Play("Base Layer.Run");
+		ai.currentState = EThesauroBossState.eSTATE_RUNNING_TO_TARGET;
+		Host.Run(0.5f);
+		Assert.Equal(EThesauroBossState.eSTATE_RUNNING_TO_TARGET, ai.currentState);
+		Assert.True(ai.transform.position.z > 6.5f);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void TwoHitsDuringTheShakeCostOneGunEach()
+	{
+		AIThesauroBossController ai = Boss();
+		ai.defensiveBarrier.TurnOff();
+		ai.OnExplosionHit();
+		Host.Run(1);
+		Assert.True(ai.leftWeaponTransform && ai.rightWeaponTransform);
+		ai.OnExplosionHit();
+		Host.Step(1 / 30f);
+		ai.OnExplosionHit();
+		Host.Run(1);
+		Assert.False(ai.leftWeaponTransform || ai.rightWeaponTransform);
+		Assert.True(ai.centralWeaponParticles.activeSelf);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void TheBossBlownUpWhileTheGameIsPausedIsDefeatedOnce()
+	{
+		AIThesauroBossController ai = Boss();
+		ai.levelScript.aftermathDialogues = new[] { Say("Aftermath1")[0], Say("Aftermath2")[0] };
+		ai.DeathExplosion();
+		GameManager.GetInstance().PauseGame();
+		Host.Run(0.5f);
+		GameManager.GetInstance().ResumeGame();
+		Host.Run(0.5f);
+		Assert.False(ai);
+		// The first line shows and only the second waits: the aftermath was queued once.
+		object queue = typeof(DialogueManager).GetField("dialogQueue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DialogueManager.GetInstance());
+		Assert.Single((System.Collections.Queue) queue);
+		Assert.Empty(errors);
+	}
+
 	static JumpTrigger JumpSpot(Transform r) { return Add<JumpTrigger>(r, typeof(BoxCollider)); }
 	static GameObject Platform(Transform r) { return Add<FlotatingObjectController>(r, typeof(BoxCollider)).gameObject; }
 
