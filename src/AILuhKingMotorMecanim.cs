@@ -86,7 +86,7 @@ public class AILuhKingMotorMecanim : MonoBehaviour
 	
 	public virtual void UpdateRotation ()
 	{
-		Vector3 rotationUpdate = default(Vector3);
+		Vector3 rotationUpdate;
 		
 		// While stunned the king snaps to face the target. The ConstantSlerp below runs afterward
 		// anyway.

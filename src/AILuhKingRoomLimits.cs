@@ -444,7 +444,7 @@ public class AILuhKingRoomLimits : MonoBehaviour
 		{
 			// Each icon is drawn at the point's world position, regardless of the location it is
 			// filed under.
-			for (var i = 0; i < (reachPoints as Array).Length; i++)
+			for (var i = 0; i < reachPoints.Length; i++)
 			Gizmos.DrawIcon(this.reachPoints[i].pointTransform.position,
 				"escape_point.png");
 		}

@@ -247,8 +247,8 @@ public class AIMetronBossController : MonoBehaviour
     public virtual void HandleAttack3()
     {
         // Both stay zero outside the Attack03 window, so the spin eases back toward zero there.
-        float rotationIntensity = default(float);
-        float speedMultiplier = default(float);
+        float rotationIntensity = 0;
+        float speedMultiplier = 0;
         if (currentState != lastState)
         {
             mAnimator.SetBool("ShouldAttack", true);

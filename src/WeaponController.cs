@@ -44,7 +44,7 @@ public class WeaponController : MonoBehaviour
 	public void Restart ()
 	{
 		// reset parent
-		if ((bool)originalParent) 
+		if (originalParent) 
 			mTransform.parent     = originalParent;
 		
 		// make it a regular object
