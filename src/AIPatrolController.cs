@@ -267,7 +267,7 @@ public class AIPatrolController : AIBase
 		if (currentState != lastState) {
 			lastState = currentState;
 		}
-		int tempWpt;
+		int nextWpt;
 		switch (followTracker.cycleType)	{
 		case EPathCycle.ePATH_CYCLE_LOOP:
 			// Wraps to the first waypoint, e.g. 4 waypoints: 3 -> 0.
@@ -276,13 +276,13 @@ public class AIPatrolController : AIBase
 		case EPathCycle.ePATH_CYCLE_PING_PONG:
 			// Ping-pong: at either end the direction flips and the index steps back, e.g. 4
 			// waypoints: ...2, 3, 2, 1, 0, 1...
-			tempWpt = (!followTracker.direction) ? followTracker.currentWpt-1 : followTracker.currentWpt+1;
-			if (tempWpt < 0 || tempWpt == followTracker.waypoints.Length) {
+			nextWpt = (!followTracker.direction) ? followTracker.currentWpt-1 : followTracker.currentWpt+1;
+			if (nextWpt < 0 || nextWpt == followTracker.waypoints.Length) {
 				followTracker.direction = !followTracker.direction;
 				followTracker.currentWpt = (!followTracker.direction) ? followTracker.currentWpt-1 : followTracker.currentWpt+1;
 			}
 			else
-				followTracker.currentWpt = tempWpt;
+				followTracker.currentWpt = nextWpt;
 			break;
 		case EPathCycle.ePATH_CYCLE_ONE_WAY:
 			// One-way: after the last waypoint the enemy stops for good in forced idle and no
@@ -424,7 +424,7 @@ public class AIPatrolController : AIBase
 		if (mRigidbody.SweepTest(-mTransform.forward, out hit, 1))
 			iTween.StopByName(gameObject, "AIHitBackwardsForce");	
 		
-		if (currentAnimatorState.nameHash == PlayerStates.ANIM_HIT_STATE && mAnimator.IsInTransition (0)) {
+		if (currentAnimatorState.nameHash == AIStates.ANIM_HIT_STATE && mAnimator.IsInTransition (0)) {
 			currentState = EAIState.eSTATE_IDLE;
 		}
 			
@@ -854,10 +854,8 @@ public class AIPatrolController : AIBase
 	
 	public virtual void OnCollisionEnter (Collision collision) {
 		
-		GameObject gobject = collision.gameObject;
-		
 		// caso collider con el jumpspot, pierde el objetivo
-		if (gobject.CompareTag(GameTags.JumpSpot))
+		if (collision.gameObject.CompareTag(GameTags.JumpSpot))
 		{
 			LostTargetReaction();
 		}		

@@ -69,8 +69,8 @@ public class MetronBossTerminalsManager : MonoBehaviour
 		MetronBossTerminalController nearestTerminal = null;
 		foreach (MetronBossTerminalController terminal in terminalControllers)
 		{
-			Vector3 vector = terminal.transform.position - GameUtils.playerTransform.position;
-			float distanceToPlayer = vector.sqrMagnitude;
+			Vector3 playerToTerminal = terminal.transform.position - GameUtils.playerTransform.position;
+			float distanceToPlayer = playerToTerminal.sqrMagnitude;
 			if (distanceToPlayer < nearestDistance)
 			{
 				nearestTerminal = terminal;

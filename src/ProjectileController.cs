@@ -132,11 +132,9 @@ public class ProjectileController : MonoBehaviour
 	
 	public virtual void OnCollisionEnter (Collision collision)
 	{
-		GameObject collisionGameObject = collision.gameObject;
-		
 		// The projectile is a trigger, so this only fires if the other collider is solid and one
 		// side has a Rigidbody.
-		if (collisionGameObject.layer == LayerNames.Dungeon)
+		if (collision.gameObject.layer == LayerNames.Dungeon)
 		{
 			if (explosionOnHit)
 			{

@@ -6,8 +6,7 @@ public class ThesauroBossDefensiveBarrier : DangerousObject
 	public AIThesauroBossController thesauroBossController;
 	public void OnCollisionEnter(Collision collision)
 	{
-		GameObject colObject = collision.gameObject;
-		if (colObject.CompareTag(GameTags.Player))
+		if (collision.gameObject.CompareTag(GameTags.Player))
 		{
 			switch (hitType)
 			{
