@@ -174,8 +174,7 @@ public class ExplosiveController : MonoBehaviour
 			if(hitCollider.gameObject == GameUtils.player) GameUtils.playerController.OnExplosionHit(gameObject, explosionDamage);
 			
 			// Check if there is any destroyable object and destroy it
-			DestroyableObject destroyableObject = null;
-			destroyableObject = (DestroyableObject) hitCollider.gameObject.GetComponent(typeof(DestroyableObject));
+			DestroyableObject destroyableObject = (DestroyableObject) hitCollider.gameObject.GetComponent(typeof(DestroyableObject));
 			if(destroyableObject) destroyableObject.Hit(explosionDamage);
 			
 			// Check if there are enemies and hit them

@@ -52,7 +52,7 @@ public class MaterialAnimatedTexture : MonoBehaviour
 		uIndex = index % columns;
 		
 		// vindex move along y, next step is to +1 for every 2 times. 
-		vIndex = (int)index / columns;
+		vIndex = index / columns;
 		
 		// this will get the first element of a material to tile
 		offset.x = uIndex * size.x;

@@ -10,7 +10,7 @@ public class SpikesTrapCollisionController : MonoBehaviour
       public virtual void Start()
       {
             gameObject.layer = LayerNames.CollisionTraps;
-            spikesTrap = (((SpikesTrap) (gameObject.GetComponent<SpikesTrap>())));
+            spikesTrap = gameObject.GetComponent<SpikesTrap>();
       }
       
       public virtual void OnCollisionEnter(Collision collision)
@@ -26,6 +26,6 @@ public class SpikesTrapCollisionController : MonoBehaviour
                   // the player.
                   Physics.IgnoreLayerCollision(LayerNames.Player, LayerNames.CollisionTraps, true);
             }
-            else if (colliderGameObject.layer == LayerNames.Enemies) colliderGameObject.gameObject.SendMessage("OnTrapHit", SendMessageOptions.DontRequireReceiver);
+            else if (colliderGameObject.layer == LayerNames.Enemies) colliderGameObject.SendMessage("OnTrapHit", SendMessageOptions.DontRequireReceiver);
       }
 }

@@ -147,8 +147,7 @@ public class ThesauroBoss_LevelScript : MonoBehaviour {
 	
 	public void OnSpikesButtonPressed() {
 		// The spikes drop 1.75 units after 0.2 s; their sound plays from the 1 s timer.
-		Hashtable parameters = null;
-		parameters = iTween.Hash("delay", 0.2f, "y", spikes.transform.position.y - 1.75f, "easetype", iTween.EaseType.easeInSine,
+		Hashtable parameters = iTween.Hash("delay", 0.2f, "y", spikes.transform.position.y - 1.75f, "easetype", iTween.EaseType.easeInSine,
 	  		"time", 1.0f);
 		
 		iTween.MoveTo(spikes, parameters);

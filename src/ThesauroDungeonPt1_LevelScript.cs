@@ -34,8 +34,7 @@ public class ThesauroDungeonPt1_LevelScript : MonoBehaviour {
 	}
 	
 	public void OnSpikesButtonPressed() {
-		Hashtable parameters = null;
-		parameters = iTween.Hash("delay", 0.8f, "y", spikes.transform.position.y - 1.75f, "easetype", iTween.EaseType.easeInSine,
+		Hashtable parameters = iTween.Hash("delay", 0.8f, "y", spikes.transform.position.y - 1.75f, "easetype", iTween.EaseType.easeInSine,
 	  		"time", 1.0f);
 		
 		iTween.MoveTo(spikes, parameters);

@@ -16,7 +16,7 @@ public class ThorFistTrapCollisionController : MonoBehaviour
             gameObject.layer = LayerNames.CollisionTraps;
             // Expects to sit on a direct child of the ThorFistTrap object; with no parent, Start
             // throws.
-            thorFistTrap = (((ThorFistTrap) (gameObject.transform.parent.gameObject.GetComponent<ThorFistTrap>())));
+            thorFistTrap = gameObject.transform.parent.gameObject.GetComponent<ThorFistTrap>();
       }
       
       public virtual void OnCollisionEnter(Collision collision)
@@ -31,6 +31,6 @@ public class ThorFistTrapCollisionController : MonoBehaviour
                   // the spike traps.
                   Physics.IgnoreLayerCollision(LayerNames.Player, LayerNames.CollisionTraps, true);
             }
-            else if (colliderGameObject.layer == LayerNames.Enemies) colliderGameObject.gameObject.SendMessage("OnTrapHit", SendMessageOptions.DontRequireReceiver);
+            else if (colliderGameObject.layer == LayerNames.Enemies) colliderGameObject.SendMessage("OnTrapHit", SendMessageOptions.DontRequireReceiver);
       }
 }
