@@ -31,9 +31,9 @@ public partial class ArmjobPlanetPt2_LevelScript : MonoBehaviour
 		if(armjobArmAnimation.isPlaying == false) {
 			// The int Range excludes its maximum, so this picks 1 to 4 and every case is
 			// reachable.
-			int a = UnityEngine.Random.Range(1,5);
+			int clipChoice = UnityEngine.Random.Range(1,5);
 			
-			switch(a) {
+			switch(clipChoice) {
 			case 1:
 				armjobArmAnimation.CrossFade("Default Take");
 				

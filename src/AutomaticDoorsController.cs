@@ -129,13 +129,13 @@ public class AutomaticDoorsController : MonoBehaviour
 
 	bool InstigatorIsInActivatedEntry(Vector3 instigatorPosition)
 	{
-		Vector3 localvector = transform.InverseTransformPoint(instigatorPosition);	//returns a <Vector3>  
+		Vector3 localPosition = transform.InverseTransformPoint(instigatorPosition);	//returns a <Vector3>  
 		
 		// The sign of local z picks the side: positive is the front entry, negative the back;
 		// exactly zero opens neither.
-		if( localvector.z > 0 && frontEntryActivated )
+		if( localPosition.z > 0 && frontEntryActivated )
 			return true;
-		else if(localvector.z < 0 && backEntryActivated )
+		else if(localPosition.z < 0 && backEntryActivated )
 			return true;
 			
 		return false;

@@ -43,14 +43,14 @@ public partial class LuhPlanet_LevelScript : MonoBehaviour
 						// The first entry is flagged, and only the last entry gets the callback
 						// that ends the cinematic.
 						bool first = i == 0;
-						CustomTarget t = new CustomTarget();
+						CustomTarget andThen = new CustomTarget();
 
 						// With an empty array the callback is never attached, so EndCinematic is
 						// never called.
 						if(i == tutorialLearnToUse3D.Length-1)
-							t = new CustomTarget(gameObject, "OnTutorialsLearnToUse3DEnded");
+							andThen = new CustomTarget(gameObject, "OnTutorialsLearnToUse3DEnded");
 						
-						tutorialManager.AddTutorial(tutorialLearnToUse3D[i], first, t);
+						tutorialManager.AddTutorial(tutorialLearnToUse3D[i], first, andThen);
 					}
 					
 					tutorialManager.StartTutorials();
@@ -66,12 +66,12 @@ public partial class LuhPlanet_LevelScript : MonoBehaviour
 		
 		for(int i = 0; i < tutorialLearnToEquip.Length; i++) {
 			bool first = i == 0;
-			CustomTarget t = new CustomTarget();
+			CustomTarget andThen = new CustomTarget();
 			
 			if(i == tutorialLearnToEquip.Length-1)
-				t = new CustomTarget(gameObject, "OnTutorialsLearnToEquipEnded");
+				andThen = new CustomTarget(gameObject, "OnTutorialsLearnToEquipEnded");
 			
-			tutorialManager.AddTutorial(tutorialLearnToEquip[i], first, t);
+			tutorialManager.AddTutorial(tutorialLearnToEquip[i], first, andThen);
 		}
 		
 		tutorialManager.StartTutorials();

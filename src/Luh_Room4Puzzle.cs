@@ -99,10 +99,10 @@ public class Luh_Room4Puzzle : MonoBehaviour
 	/// </summary>
 	public bool _IsThePlayerWhoTouchedTheButton()
 	{
-		Vector3 playerDistanceToButton = GameUtils.player.transform.position;
-		Vector3 blockDistanceToButton = pushingBlock.transform.position;
+		Vector3 playerPosition = GameUtils.player.transform.position;
+		Vector3 blockPosition = pushingBlock.transform.position;
 		Vector3 buttonPosition = elevatorButton.transform.position;
 		
-		return (Vector3.SqrMagnitude(playerDistanceToButton - buttonPosition) < Vector3.SqrMagnitude(blockDistanceToButton - buttonPosition)) ;
+		return (Vector3.SqrMagnitude(playerPosition - buttonPosition) < Vector3.SqrMagnitude(blockPosition - buttonPosition)) ;
 	}
 }

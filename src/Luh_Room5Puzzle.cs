@@ -58,8 +58,8 @@ public class Luh_Room5Puzzle : MonoBehaviour
 			{
 				// This is the time left rather than the time elapsed. With the default limit of 30
 				// seconds and 12 seconds passed, it is 18.
-				float elapsedTime = maxTimeBeforePursuingDialogue - (Time.time - timeOnPuzzleStarted);
-				if(elapsedTime < 0 || numLuhKingEscapes == maxLuhKingEscapes)
+				float timeLeft = maxTimeBeforePursuingDialogue - (Time.time - timeOnPuzzleStarted);
+				if(timeLeft < 0 || numLuhKingEscapes == maxLuhKingEscapes)
 				{
 					// The player is forced back to locomotion so the cinematic can take over.
 					GameUtils.playerController.currentState = EPlayerState.eSTATE_LOCOMOTION;

@@ -34,8 +34,8 @@ public class MetronClockController : MonoBehaviour
 		minuteHandAngleTarget = angle;
 		
 		// The time follows the turn from where the hand is now to the new angle.
-		float afrom = minuteHandAngleTarget - minuteHandAngleCurrent;
-		float timeForRotation = Mathf.Abs(afrom * kspeed * MINUTE_CLOCK_SPEED_FACTOR);
+		float angleChange = minuteHandAngleTarget - minuteHandAngleCurrent;
+		float timeForRotation = Mathf.Abs(angleChange * kspeed * MINUTE_CLOCK_SPEED_FACTOR);
 		minuteHandAngleCurrent = minuteHandAngleTarget;
 		
 		// The looping sound runs until iTween's oncomplete calls StopAudioLoop, which plays the
@@ -52,8 +52,8 @@ public class MetronClockController : MonoBehaviour
 	{
 		hourHandAngleTarget = angle;
 		
-		float afrom = hourHandAngleTarget - hourHandAngleCurrent;
-		float timeForRotation = Mathf.Abs(afrom * kspeed * HOUR_CLOCK_SPEED_FACTOR);
+		float angleChange = hourHandAngleTarget - hourHandAngleCurrent;
+		float timeForRotation = Mathf.Abs(angleChange * kspeed * HOUR_CLOCK_SPEED_FACTOR);
 		hourHandAngleCurrent = hourHandAngleTarget;
 		
 		iTween.RotateTo(hourClockHand, iTween.Hash("y", hourHandAngleTarget, "easetype", iTween.EaseType.easeInOutSine, "time", timeForRotation, "oncomplete", "StopAudioLoop", "oncompletetarget", gameObject));
