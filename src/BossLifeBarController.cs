@@ -67,18 +67,17 @@ public class BossLifeBarController : BarController
 	/// </summary>
 	public virtual void Disable ()
 	{
-		TweenColor scaler = null;
-		scaler = (TweenColor)gameObject.AddComponent(typeof(TweenColor));
-		scaler.@from.a = ((UISprite)gameObject.GetComponent(typeof(UISprite))).color.a;
-		scaler.to.a = 0f;
-		scaler.Play(true);
-		scaler = (TweenColor)background.AddComponent(typeof(TweenColor));
-		scaler.@from.a = background.GetComponent<UISprite>().color.a;
-		scaler.to.a = 0f;
-		scaler.Play(true);
-		scaler = (TweenColor)foreground.AddComponent(typeof(TweenColor));
-		scaler.@from.a = foreground.GetComponent<UISprite>().color.a;
-		scaler.to.a = 0f;
-		scaler.Play(true);
+		TweenColor alphaTweener = (TweenColor)gameObject.AddComponent(typeof(TweenColor));
+		alphaTweener.from.a = ((UISprite)gameObject.GetComponent(typeof(UISprite))).color.a;
+		alphaTweener.to.a = 0f;
+		alphaTweener.Play(true);
+		alphaTweener = (TweenColor)background.AddComponent(typeof(TweenColor));
+		alphaTweener.from.a = background.GetComponent<UISprite>().color.a;
+		alphaTweener.to.a = 0f;
+		alphaTweener.Play(true);
+		alphaTweener = (TweenColor)foreground.AddComponent(typeof(TweenColor));
+		alphaTweener.from.a = foreground.GetComponent<UISprite>().color.a;
+		alphaTweener.to.a = 0f;
+		alphaTweener.Play(true);
 	}
 }

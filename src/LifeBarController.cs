@@ -9,7 +9,7 @@ public class LifeBarController : BarController
 	public override void Awake()
 	{
 		base.Awake();
-		sprite = (UISlicedSprite)((Component)this).gameObject.GetComponent(typeof(UISlicedSprite));
+		sprite = (UISlicedSprite)gameObject.GetComponent(typeof(UISlicedSprite));
 	}
 
 	public override void Update()
@@ -22,11 +22,11 @@ public class LifeBarController : BarController
 		// The sprite is hidden near zero width so an empty bar leaves no sliver.
 		if (displayingSize <= 0.01f)
 		{
-			((Behaviour)sprite).enabled = false;
+			sprite.enabled = false;
 		}
-		else if (!((Behaviour)sprite).enabled)
+		else if (!sprite.enabled)
 		{
-			((Behaviour)sprite).enabled = true;
+			sprite.enabled = true;
 		}
 	}
 }

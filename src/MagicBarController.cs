@@ -24,10 +24,10 @@ public class MagicBarController : BarController
 	public override void Awake()
 	{
 		base.Awake();
-		mainColorTweener = (TweenColor)((Component)this).gameObject.GetComponent(typeof(TweenColor));
+		mainColorTweener = (TweenColor)gameObject.GetComponent(typeof(TweenColor));
 		backgroundColorTweener = (TweenColor)background.GetComponent(typeof(TweenColor));
 		foregroundColorTweener = (TweenColor)foreground.GetComponent(typeof(TweenColor));
-		sprite = (UISlicedSprite)((Component)this).gameObject.GetComponent(typeof(UISlicedSprite));
+		sprite = (UISlicedSprite)gameObject.GetComponent(typeof(UISlicedSprite));
 		itemsManager = ItemsManager.GetInstance();
 	}
 
@@ -49,11 +49,11 @@ public class MagicBarController : BarController
 		// Runs even with no item equipped, so the bar hides once displayingSize is near zero.
 		if (displayingSize <= 0.01f)
 		{
-			((Behaviour)sprite).enabled = false;
+			sprite.enabled = false;
 		}
-		else if (!((Behaviour)sprite).enabled)
+		else if (!sprite.enabled)
 		{
-			((Behaviour)sprite).enabled = true;
+			sprite.enabled = true;
 		}
 	}
 
