@@ -103,7 +103,7 @@ public class HUDController : MonoBehaviour
 		dialogueManager = DialogueManager.GetInstance();
 		tutorialManager = TutorialManager.GetInstance();
 		gameManager = GameManager.GetInstance();
-		hudAudioSource = AudioController.InitAudioSource(base.gameObject);
+		hudAudioSource = AudioController.InitAudioSource(gameObject);
 		// Both dialogue sides and the tutorial panel start inactive; OnShow activates only the one
 		// it needs.
 		leftDialogueGo.SetActive(false);
@@ -135,20 +135,20 @@ public class HUDController : MonoBehaviour
 	/// </summary>
 	public virtual bool CanShowNewDialoguePanel()
 	{
-		bool flag = showingType == ShowingType.TUTORIAL;
-		if (flag)
+		bool canShow = showingType == ShowingType.TUTORIAL;
+		if (canShow)
 		{
-			flag = state == EHudControllerState.eHIDED;
+			canShow = state == EHudControllerState.eHIDED;
 		}
-		if (!flag)
+		if (!canShow)
 		{
-			flag = showingType == ShowingType.DIALOGUE;
+			canShow = showingType == ShowingType.DIALOGUE;
 		}
-		if (flag)
+		if (canShow)
 		{
-			flag = gameManager.currentGameState != EGameState.eSTATE_PAUSED;
+			canShow = gameManager.currentGameState != EGameState.eSTATE_PAUSED;
 		}
-		return flag;
+		return canShow;
 	}
 
 	/// <summary>
@@ -157,20 +157,20 @@ public class HUDController : MonoBehaviour
 	/// </summary>
 	public virtual bool CanShowNewTutorialPanel()
 	{
-		bool flag = showingType == ShowingType.DIALOGUE;
-		if (flag)
+		bool canShow = showingType == ShowingType.DIALOGUE;
+		if (canShow)
 		{
-			flag = state == EHudControllerState.eHIDED;
+			canShow = state == EHudControllerState.eHIDED;
 		}
-		if (!flag)
+		if (!canShow)
 		{
-			flag = showingType == ShowingType.TUTORIAL;
+			canShow = showingType == ShowingType.TUTORIAL;
 		}
-		if (flag)
+		if (canShow)
 		{
-			flag = gameManager.currentGameState != EGameState.eSTATE_PAUSED;
+			canShow = gameManager.currentGameState != EGameState.eSTATE_PAUSED;
 		}
-		return flag;
+		return canShow;
 	}
 
 	/// <summary>
@@ -196,16 +196,16 @@ public class HUDController : MonoBehaviour
 			currentDialogueGo.SetActive(true);
 			currentDialogueLabel = (UILabel)currentDialogueGo.GetComponentInChildren(typeof(UILabel));
 			currentDialogueLabel.text = string.Empty;
-			UISprite uISprite = ((!(dialog.align == "left")) ? rightCharacterSprite : leftCharacterSprite);
+			UISprite characterSprite = ((!(dialog.align == "left")) ? rightCharacterSprite : leftCharacterSprite);
 			if (dialog.attitude != string.Empty)
 			{
 				// Sprite name is actor and attitude joined by "_", e.g. actor "hero" with attitude
 				// "angry" gives "hero_angry".
-				uISprite.spriteName = RuntimeServices.op_Addition(RuntimeServices.op_Addition(dialog.actor, "_"), dialog.attitude);
+				characterSprite.spriteName = RuntimeServices.op_Addition(RuntimeServices.op_Addition(dialog.actor, "_"), dialog.attitude);
 			}
 			else
 			{
-				uISprite.spriteName = dialog.actor;
+				characterSprite.spriteName = dialog.actor;
 			}
 			if (dialog.align == "left")
 			{
@@ -234,27 +234,25 @@ public class HUDController : MonoBehaviour
 	{
 		currentTutorial = tuto;
 		hideOnEnding = hideOnEnding_;
-		UISprite uISprite = (UISprite)TutorialQuitButton.GetComponentInChildren(typeof(UISprite));
+		UISprite quitButtonSprite = (UISprite)TutorialQuitButton.GetComponentInChildren(typeof(UISprite));
 		// The quit button shows "Ok_Icon" when the popup will close at the end, otherwise
 		// "PauseIcon".
-		uISprite.spriteName = ((!hideOnEnding) ? "PauseIcon" : "Ok_Icon");
+		quitButtonSprite.spriteName = ((!hideOnEnding) ? "PauseIcon" : "Ok_Icon");
 		if (state == EHudControllerState.eHIDED)
 		{
 			currentTutorialGo = leftTutorialGo;
 			currentTutorialGo.SetActive(true);
 			currentTutorialTitleLabel.text = tuto.titletext;
 			currentTutorialTextLabel.text = string.Empty;
-			UISprite uISprite2 = tutorialSprite;
-			string item = tuto.item;
 			// "Item3D" tutorials show no sprite; any other item value is used as the sprite name.
-			if (item == "Item3D")
+			if (tuto.item == "Item3D")
 			{
-				((Behaviour)uISprite2).enabled = false;
+				tutorialSprite.enabled = false;
 			}
 			else
 			{
-				((Behaviour)uISprite2).enabled = true;
-				uISprite2.spriteName = tuto.item;
+				tutorialSprite.enabled = true;
+				tutorialSprite.spriteName = tuto.item;
 			}
 			AudioController.Play(hudAudioSource, tutorialPopupAudio);
 			tutorialTweener.Play(true);
@@ -299,15 +297,14 @@ public class HUDController : MonoBehaviour
 	/// </summary>
 	public virtual void OnDialogueTweenPositionEnded()
 	{
-		EHudControllerState eHudControllerState = state;
-		if (eHudControllerState == EHudControllerState.eTWEENING_FOR_SHOWING)
+		if (state == EHudControllerState.eTWEENING_FOR_SHOWING)
 		{
 			state = EHudControllerState.eSHOWING;
 			currentTwEffect = (TypewriterEffect)currentDialogueLabel.GetComponentInChildren(typeof(TypewriterEffect));
-			currentTwEffect.onEndingTarget = base.gameObject;
+			currentTwEffect.onEndingTarget = gameObject;
 			currentTwEffect.StartTypewritting(currentDialogue.text);
 		}
-		else if (eHudControllerState == EHudControllerState.eTWEENING_FOR_HIDDING)
+		else if (state == EHudControllerState.eTWEENING_FOR_HIDDING)
 		{
 			state = EHudControllerState.eHIDED;
 			currentDialogueGo.SetActive(false);
@@ -321,15 +318,14 @@ public class HUDController : MonoBehaviour
 
 	public virtual void OnTutorialTweenPositionEnded()
 	{
-		EHudControllerState eHudControllerState = state;
-		if (eHudControllerState == EHudControllerState.eTWEENING_FOR_SHOWING)
+		if (state == EHudControllerState.eTWEENING_FOR_SHOWING)
 		{
 			state = EHudControllerState.eSHOWING;
 			currentTwEffect = (TypewriterEffect)currentTutorialTextLabel.GetComponentInChildren(typeof(TypewriterEffect));
-			currentTwEffect.onEndingTarget = base.gameObject;
+			currentTwEffect.onEndingTarget = gameObject;
 			currentTwEffect.StartTypewritting(currentTutorial.captiontext);
 		}
-		else if (eHudControllerState == EHudControllerState.eTWEENING_FOR_HIDDING)
+		else if (state == EHudControllerState.eTWEENING_FOR_HIDDING)
 		{
 			state = EHudControllerState.eHIDED;
 			currentTutorialGo.SetActive(false);
@@ -348,17 +344,13 @@ public class HUDController : MonoBehaviour
 		onHideHUDButtonsPetitions++;
 		if (onHideHUDButtonsPetitions == 1)
 		{
-			int num = 0;
-			UITweener[] array = tweensOnDialogue;
-			for (int length = array.Length; num < length; num++)
+			for (int i = 0; i < tweensOnDialogue.Length; i++)
 			{
-				array[num].Play(false);
+				tweensOnDialogue[i].Play(false);
 			}
-			int num2 = 0;
-			UITweener[] array2 = tweensOnTutorial;
-			for (int length2 = array2.Length; num2 < length2; num2++)
+			for (int i = 0; i < tweensOnTutorial.Length; i++)
 			{
-				array2[num2].Play(false);
+				tweensOnTutorial[i].Play(false);
 			}
 		}
 	}
@@ -368,17 +360,13 @@ public class HUDController : MonoBehaviour
 		onHideHUDButtonsPetitions--;
 		if (onHideHUDButtonsPetitions == 0)
 		{
-			int num = 0;
-			UITweener[] array = tweensOnDialogue;
-			for (int length = array.Length; num < length; num++)
+			for (int i = 0; i < tweensOnDialogue.Length; i++)
 			{
-				array[num].Play(true);
+				tweensOnDialogue[i].Play(true);
 			}
-			int num2 = 0;
-			UITweener[] array2 = tweensOnTutorial;
-			for (int length2 = array2.Length; num2 < length2; num2++)
+			for (int i = 0; i < tweensOnTutorial.Length; i++)
 			{
-				array2[num2].Play(true);
+				tweensOnTutorial[i].Play(true);
 			}
 		}
 	}
@@ -482,7 +470,7 @@ public class HUDController : MonoBehaviour
 	/// </summary>
 	public virtual void OnQuitButtonPressed()
 	{
-		if ((bool)currentTwEffect)
+		if (currentTwEffect)
 		{
 			if (currentTwEffect.IsEnded())
 			{
@@ -507,7 +495,7 @@ public class HUDController : MonoBehaviour
 	/// </summary>
 	public virtual void OnBackgroundPressed()
 	{
-		if ((bool)currentTwEffect)
+		if (currentTwEffect)
 		{
 			if (currentTwEffect.IsEnded())
 			{
