@@ -29,10 +29,9 @@ public class MusicSource : MonoBehaviour {
 		AudioController.FadeIn(audioSource, from, to, time);
 	}
 	
-	public void FadeIn(float from, float time) {
-		// The value named from is used as the target volume, and the fade starts from the current
-		// volume.
-		AudioController.FadeIn(audioSource, from, time);
+	public void FadeIn(float to, float time) {
+		// The fade starts from the current volume.
+		AudioController.FadeIn(audioSource, to, time);
 	}
 	
 	public void FadeIn(float time) {
@@ -43,9 +42,8 @@ public class MusicSource : MonoBehaviour {
 		AudioController.FadeOut(audioSource, from, to, time);
 	}
 	
-	public void FadeOut(float from, float time) {
-		// The value named from is used as the target volume.
-		AudioController.FadeOut(audioSource, from, time);
+	public void FadeOut(float to, float time) {
+		AudioController.FadeOut(audioSource, to, time);
 	}
 	
 	public void FadeOut(float time) {
