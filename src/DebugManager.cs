@@ -79,7 +79,7 @@ public partial class DebugManager : MonoBehaviour
 	public virtual void InitDebugMenu()
 	{
 		// Only creates the menu when no object with the prefab's name exists, to avoid duplicates.
-		if(!(bool)GameObject.Find(debugMenu.name))
+		if(!GameObject.Find(debugMenu.name))
 		{
 			var newMenu = (GameObject)Instantiate(debugMenu);
 			newMenu.transform.parent = gameObject.transform;

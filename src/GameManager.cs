@@ -270,8 +270,7 @@ public class GameManager : MonoBehaviour {
 	{
 		// The Suspended timers are skipped here. Pause and resume must not touch timers held by
 		// the separate suspend mechanism.
-		TimerUtility[] oTimerArray = null;
-		oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
+		TimerUtility[] oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
 		foreach (TimerUtility oTimer in oTimerArray) {
 			if (oTimer.IsGameplayTimer() && !oTimer.Suspended)
 				oTimer.PauseTimer();
@@ -283,8 +282,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void ResumeTimers()
 	{
-		TimerUtility[] oTimerArray = null;
-		oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
+		TimerUtility[] oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
 		foreach (TimerUtility oTimer in oTimerArray) {
 			// Timers that are Finished are never restarted, or a completed countdown would run
 			// again.
@@ -298,8 +296,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void SuspendTimers()
 	{
-		TimerUtility[] oTimerArray = null;
-		oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
+		TimerUtility[] oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
 		foreach (TimerUtility oTimer in oTimerArray) {
 			// Suspend marks every gameplay timer, whatever its pause or finished state.
 			// ResumeSuspendedTimers later filters out the finished ones.
@@ -313,8 +310,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void ResumeSuspendedTimers()
 	{
-		TimerUtility[] oTimerArray = null;
-		oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
+		TimerUtility[] oTimerArray = (TimerUtility[]) FindObjectsOfType(typeof(TimerUtility));
 		foreach (TimerUtility oTimer in oTimerArray) {
 			// Only suspended, unfinished timers resume. Timers stopped by PauseTimers stay paused.
 			if (oTimer.IsGameplayTimer() && !oTimer.Finished && oTimer.Suspended)
@@ -330,8 +326,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void SuspendObjects()
 	{
-		SuspendableObject[] oObjectArray = null;
-		oObjectArray = (SuspendableObject[]) FindObjectsOfType(typeof(SuspendableObject));
+		SuspendableObject[] oObjectArray = (SuspendableObject[]) FindObjectsOfType(typeof(SuspendableObject));
 		foreach (SuspendableObject oObject in oObjectArray) {
 			// SendMessage with default options logs an error if the object has no Suspend
 			// receiver.
@@ -344,8 +339,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void ResumeSuspendedObjects()
 	{
-		SuspendableObject[] oObjectArray = null;
-		oObjectArray = (SuspendableObject[]) FindObjectsOfType(typeof(SuspendableObject));
+		SuspendableObject[] oObjectArray = (SuspendableObject[]) FindObjectsOfType(typeof(SuspendableObject));
 		foreach (SuspendableObject oObject in oObjectArray) {
 			oObject.SendMessage("ResumeSuspended");
 		}
@@ -404,8 +398,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void PauseGameplay()
 	{
-		PausableObject[] objectList = null;
-		objectList = (PausableObject[]) FindObjectsOfType(typeof(PausableObject));
+		PausableObject[] objectList = (PausableObject[]) FindObjectsOfType(typeof(PausableObject));
 		foreach (PausableObject go in objectList) {
 			// Every PausableObject must implement Pause; SendMessage requires a receiver by
 			// default.
@@ -418,8 +411,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public virtual void ResumeGameplay()
 	{
-		PausableObject[] objectList = null;
-		objectList = (PausableObject[]) FindObjectsOfType(typeof(PausableObject));
+		PausableObject[] objectList = (PausableObject[]) FindObjectsOfType(typeof(PausableObject));
 		foreach (PausableObject go in objectList) {
 			go.SendMessage("Resume");
 		}

@@ -77,14 +77,11 @@ public class GameUtils : MonoBehaviour {
 	/// </summary>
 	public static GameObject FindInChildren (GameObject go, string name) 
 	{    
-		Transform aTransform = null;
-		 
 		foreach(Transform t in go.GetComponentsInChildren(typeof(Transform)))
 		{
-			aTransform = t;
-		  	if (aTransform.gameObject.name == name) 
+		  	if (t.gameObject.name == name) 
 		    {
-		      return aTransform.gameObject;
+		      return t.gameObject;
 		    }
 		}
 	 
@@ -105,11 +102,11 @@ public class GameUtils : MonoBehaviour {
 		{			
 			if(ai.combat.isDangerous)
 			{			
-				Vector3 direcionToAi = ai.transform.position - referencePosition;
+				Vector3 directionToAi = ai.transform.position - referencePosition;
 				
 				// Squared distance keeps the order the same as real distance and skips the square
 				// root.
-				float distanceToEnemy = direcionToAi.sqrMagnitude;
+				float distanceToEnemy = directionToAi.sqrMagnitude;
 				
 				if(distanceToEnemy < closerEnemyDistance && ai.currentState != EAIState.eSTATE_DYING && 
 				   ai.currentState != EAIState.eSTATE_CORPSE)
@@ -128,9 +125,7 @@ public class GameUtils : MonoBehaviour {
 	/// </summary>
 	public static GameObject FindCloserBoss(Vector3 referencePosition)
 	{	
-		GameObject[] bosses = null;
-		
-		bosses = GameObject.FindGameObjectsWithTag(GameTags.Boss);
+		GameObject[] bosses = GameObject.FindGameObjectsWithTag(GameTags.Boss);
 		GameObject closerBoss = null;
 		float closerEnemyDistance = Mathf.Infinity;
 		
@@ -161,12 +156,9 @@ public class GameUtils : MonoBehaviour {
 	{
 		UnityScript.Lang.Array intArray = new UnityScript.Lang.Array();
 		
-		string aStringValue = null;
-		
 		foreach(string s in stringArray)
 		{
-			aStringValue = s;
-			intArray.Add(Animator.StringToHash(aStringValue));
+			intArray.Add(Animator.StringToHash(s));
 		}
 		
 		return intArray.ToBuiltin(typeof(int));

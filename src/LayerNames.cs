@@ -88,13 +88,10 @@ public class LayerNames : MonoBehaviour {
 		// GetComponentsInChildren also returns this transform, so the root is set twice, which
 		// does no harm.
 		objTransform.gameObject.layer = newLayer;
-		Transform[] objChilds = objTransform.GetComponentsInChildren<Transform>(true) as Transform[];
+		Transform[] objChilds = objTransform.GetComponentsInChildren<Transform>(true);
 		
-		Transform child = null;
-		
-		foreach(Transform c in objChilds)
+		foreach(Transform child in objChilds)
 		{
-			child = c;			
 			child.gameObject.layer = newLayer;
 		}
 	}
