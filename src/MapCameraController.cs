@@ -288,10 +288,10 @@ public class MapCameraController : MonoBehaviour
 	/// </summary>
 	public virtual bool FingerIsInsideMapWindow()
 	{
-		bool bool_ret = inputManager.IsFingerDown();
-		if(bool_ret) {
+		bool isInside = inputManager.IsFingerDown();
+		if(isInside) {
 			Rect r = mCamera.rect;
-			bool_ret = r.Contains(
+			isInside = r.Contains(
 				new Vector3(
 					inputManager.GetCurrentPosition().x * invScreenWidth,
 					inputManager.GetCurrentPosition().y * invScreenHeight,
@@ -299,7 +299,7 @@ public class MapCameraController : MonoBehaviour
 				)
 			);
 		}
-		return bool_ret;
+		return isInside;
 	}
 	
 	public virtual void OnShowEvent()

@@ -107,9 +107,9 @@ public class PauseMenuController : MonoBehaviour {
 		isShowing = true;
 		
 		// Only sources flagged as the main theme switch to their pause playback.
-		foreach(MusicSource aduiosource in backgroundMusicAudioSources)
-				if (aduiosource.isMainTheme)
-					aduiosource.PlayOnPause();
+		foreach(MusicSource musicSource in backgroundMusicAudioSources)
+				if (musicSource.isMainTheme)
+					musicSource.PlayOnPause();
 		
 	}
 	
@@ -179,15 +179,11 @@ public class PauseMenuController : MonoBehaviour {
 	/// off is left to the thumb tween.
 	/// </summary>
 	public virtual void	ActivatePauseMenuUIPanel(EPauseMenuPanelType panelTypeId, bool turnOn) {
-		Component[] tempList = null;
-		Collider collider = null;
-		
 		pauseMenuPanels[(int) panelTypeId].enabled = turnOn;
-		tempList = pauseMenuPanels[(int) panelTypeId].GetComponentsInChildren(typeof(Collider));
-		foreach(Collider tempCollider in tempList)
+		Component[] panelColliders = pauseMenuPanels[(int) panelTypeId].GetComponentsInChildren(typeof(Collider));
+		foreach(Collider panelCollider in panelColliders)
 		{
-			collider = tempCollider;
-			collider.enabled = turnOn;
+			panelCollider.enabled = turnOn;
 		}
 		if (turnOn)
 			panelsHeaders.thumbs[(int) panelTypeId].SetActive(turnOn);

@@ -43,11 +43,9 @@ public class Treasure : MonoBehaviour
       {
             // Includes inactive children? No: only active ones are returned, so particles on
             // inactive children keep their state.
-            Component[] _ps = gameObject.GetComponentsInChildren<ParticleSystem>();
-            ParticleSystem ps;
-            foreach (ParticleSystem ps_loopVariable in _ps)
+            Component[] particleSystems = gameObject.GetComponentsInChildren<ParticleSystem>();
+            foreach (ParticleSystem ps in particleSystems)
             {
-                  ps = ps_loopVariable;
                   ps.Stop();
             }
       }

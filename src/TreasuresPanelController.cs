@@ -13,18 +13,14 @@ public class TreasuresPanelController : MonoBehaviour {
 	{
 		if (active)
 		{
-			Component[] idButtons = null;
-			TreasureIdButton ido = null;
+			Component[] idButtons = gameObject.GetComponentsInChildren(typeof(TreasureIdButton));
 
-			idButtons = gameObject.GetComponentsInChildren(typeof(TreasureIdButton));
-
-			foreach(Object o in idButtons)
+			foreach(TreasureIdButton idButton in idButtons)
 			{
-				ido = (TreasureIdButton)o;
-				ido.Activate();
+				idButton.Activate();
 
-				if (ido.id == TreasuresManager.GetInstance().GetLastTreasureFound())
-					OnSelectedTreasure(ido.gameObject);
+				if (idButton.id == TreasuresManager.GetInstance().GetLastTreasureFound())
+					OnSelectedTreasure(idButton.gameObject);
 			}
 		}
 	}
@@ -35,25 +31,21 @@ public class TreasuresPanelController : MonoBehaviour {
 	/// </summary>
 	public virtual void OnSelectedTreasure(GameObject selectedButton)
 	{
-		TweenColor tweener;
-		TreasureIdButton ido = (TreasureIdButton)selectedButton.GetComponent(typeof(TreasureIdButton));
-		nameLabel.text = ido.GetTreasureName();
-		descriptionLabel.text = ido.GetTreasureDescription();
+		TreasureIdButton selectedIdButton = (TreasureIdButton)selectedButton.GetComponent(typeof(TreasureIdButton));
+		nameLabel.text = selectedIdButton.GetTreasureName();
+		descriptionLabel.text = selectedIdButton.GetTreasureDescription();
 
 
-		Component[] idButtons = null;
-		TweenColor color = null;
+		Component[] idButtons = gameObject.GetComponentsInChildren(typeof(TreasureIdButton));
 
-		idButtons = gameObject.GetComponentsInChildren(typeof(TreasureIdButton));
-
-		foreach(Object o in idButtons)
+		foreach(Component idButton in idButtons)
 		{
 			// Every treasure button needs a TweenColor or this cast gives null and Play fails.
-			color = (TweenColor)((Component)o).GetComponent(typeof(TweenColor));
-			color.Play(false);
+			TweenColor colorTweener = (TweenColor)idButton.GetComponent(typeof(TweenColor));
+			colorTweener.Play(false);
 		}
 
-		tweener = (TweenColor)selectedButton.GetComponent(typeof(TweenColor));
-		tweener.Play(true);
+		TweenColor selectedColorTweener = (TweenColor)selectedButton.GetComponent(typeof(TweenColor));
+		selectedColorTweener.Play(true);
 	}
 }
