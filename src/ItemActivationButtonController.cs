@@ -43,14 +43,14 @@ public class ItemActivationButtonController : MonoBehaviour
 		itemsManager = ItemsManager.GetInstance();
 		// Indexed by the EItemType value; only slots 1 and 2 are filled, so any other equipped
 		// item type has no icon here.
-		itemIconControllers = new ItemIconController[4];
-		itemIconControllers[1] = auto3DItemIconController;
-		itemIconControllers[2] = grabberItemIconController;
+		itemIconControllers = new ItemIconController[(int)EItemType.eITEM_COUNT];
+		itemIconControllers[(int)EItemType.eITEM_3DGLASSES] = auto3DItemIconController;
+		itemIconControllers[(int)EItemType.eITEM_GRABBER] = grabberItemIconController;
 		itemActivationButtonCollider = itemActivationButton.collider;
 		itemActivationButtonScaleTweener = (TweenScale)itemActivationButton.GetComponent(typeof(TweenScale));
 		DisableItemActivationButton();
-		itemIconControllers[1].SetState(EItemIconState.eSTATE_OFF);
-		itemIconControllers[2].SetState(EItemIconState.eSTATE_OFF);
+		itemIconControllers[(int)EItemType.eITEM_3DGLASSES].SetState(EItemIconState.eSTATE_OFF);
+		itemIconControllers[(int)EItemType.eITEM_GRABBER].SetState(EItemIconState.eSTATE_OFF);
 		// Begin and end of item use both toggle the equipped icon between its semi and on states.
 		GameUtils.playerController.RegisterBeginUsingItemDelegateFunction(new UsingItemCallback(OnBeginUsingItem));
 		GameUtils.playerController.RegisterEndUsingItemDelegateFunction(new UsingItemCallback(OnEndUsingItem));
@@ -96,14 +96,13 @@ public class ItemActivationButtonController : MonoBehaviour
 	public virtual void OnSwitchItem(EItemType newItem)
 	{
 		EnableItemActivationButton();
-		ItemIconController[] array = (ItemIconController[])UnityEngine.Object.FindObjectsOfType(typeof(ItemIconController));
+		ItemIconController[] sceneItemIconControllers = (ItemIconController[])UnityEngine.Object.FindObjectsOfType(typeof(ItemIconController));
 		ItemIconController itemIconController = null;
-		System.Collections.IEnumerator enumerator = array.GetEnumerator();
+		System.Collections.IEnumerator enumerator = sceneItemIconControllers.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			object current = enumerator.Current;
-			itemIconController = (ItemIconController)(current as ItemIconController);
-			((Component)itemIconController).SendMessage("OnSwitchItem", newItem);
+			itemIconController = (ItemIconController)enumerator.Current;
+			itemIconController.SendMessage("OnSwitchItem", newItem);
 		}
 	}
 

@@ -27,8 +27,8 @@ public class ItemIconController : MonoBehaviour
 
 	public virtual void Start()
 	{
-		sprite = (UISprite)((Component)this).gameObject.GetComponent(typeof(UISprite));
-		colorTweener = (TweenColor)((Component)this).gameObject.GetComponent(typeof(TweenColor));
+		sprite = (UISprite)gameObject.GetComponent(typeof(UISprite));
+		colorTweener = (TweenColor)gameObject.GetComponent(typeof(TweenColor));
 	}
 
 	/// <summary>
@@ -37,18 +37,18 @@ public class ItemIconController : MonoBehaviour
 	/// </summary>
 	public virtual void ChangeState(EItemIconState newState)
 	{
-		float num = itemIconStateColorValues[(int)currentState];
-		float num2 = itemIconStateColorValues[(int)newState];
-		bool flag = tweenCounter % 2 == 1;
-		if (!flag)
+		float fromAlpha = itemIconStateColorValues[(int)currentState];
+		float toAlpha = itemIconStateColorValues[(int)newState];
+		bool playForward = tweenCounter % 2 == 1;
+		if (!playForward)
 		{
-			float num3 = num;
-			num = num2;
-			num2 = num3;
+			float swappedAlpha = fromAlpha;
+			fromAlpha = toAlpha;
+			toAlpha = swappedAlpha;
 		}
-		colorTweener.to.a = num2;
-		colorTweener.from.a = num;
-		colorTweener.Play(flag);
+		colorTweener.to.a = toAlpha;
+		colorTweener.from.a = fromAlpha;
+		colorTweener.Play(playForward);
 		currentState = newState;
 		tweenCounter++;
 	}
@@ -61,11 +61,11 @@ public class ItemIconController : MonoBehaviour
 	{
 		if (!sprite)
 		{
-			sprite = (UISprite)((Component)this).gameObject.GetComponent(typeof(UISprite));
+			sprite = (UISprite)gameObject.GetComponent(typeof(UISprite));
 		}
-		Color color = ((UIWidget)sprite).color;
+		Color color = sprite.color;
 		color.a = itemIconStateColorValues[(int)newState];
-		((UIWidget)sprite).color = color;
+		sprite.color = color;
 	}
 
 	/// <summary>

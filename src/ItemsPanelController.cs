@@ -110,31 +110,30 @@ public class ItemsPanelController : MonoBehaviour
 
 	public virtual void MakeTransparentVisible(UISprite sprite, TweenColor colorTweener)
 	{
-		colorTweener.from = ((UIWidget)sprite).color;
+		colorTweener.from = sprite.color;
 		colorTweener.to = transparentColor;
 		colorTweener.Play(true);
 	}
 
 	public virtual void MakeFullyVisible(UISprite sprite, TweenColor colorTweener)
 	{
-		colorTweener.from = ((UIWidget)sprite).color;
+		colorTweener.from = sprite.color;
 		colorTweener.to = fullColor;
 		colorTweener.Play(true);
 	}
 
 	public virtual void MakeSelectorVisible()
 	{
-		((UIWidget)(UISprite)((Component)iconSelectorPositionTweener).gameObject.GetComponent(typeof(UISprite))).alpha = 1f;
+		((UISprite)iconSelectorPositionTweener.gameObject.GetComponent(typeof(UISprite))).alpha = 1f;
 	}
 
 	public virtual void SwitchItem(EItemType previousItem, EItemType newItem)
 	{
 		if (previousItem != newItem)
 		{
-			EItemType eItemType = previousItem;
-			if (eItemType != EItemType.eITEM_NONE)
+			if (previousItem != EItemType.eITEM_NONE)
 			{
-				switch (eItemType)
+				switch (previousItem)
 				{
 				case EItemType.eITEM_GRABBER:
 					grabberIconScaleTweener.Play(false);
@@ -175,14 +174,14 @@ public class ItemsPanelController : MonoBehaviour
 				itemDescriptionColorTweener.Play(true);
 				break;
 			}
-			((Component)hudController).gameObject.SendMessage("OnSwitchItem", newItem);
+			hudController.gameObject.SendMessage("OnSwitchItem", newItem);
 			itemsManager.EquipItem(newItem);
 		}
 	}
 
-	public virtual void OnSelectedItem(GameObject gameObject)
+	public virtual void OnSelectedItem(GameObject selectedIcon)
 	{
-		ItemIconIdentifier itemIconIdentifier = (ItemIconIdentifier)gameObject.GetComponentInChildren(typeof(ItemIconIdentifier));
+		ItemIconIdentifier itemIconIdentifier = (ItemIconIdentifier)selectedIcon.GetComponentInChildren(typeof(ItemIconIdentifier));
 		if (itemsManager.GetEquipedItem() == itemIconIdentifier.itemType)
 		{
 			return;
@@ -200,12 +199,12 @@ public class ItemsPanelController : MonoBehaviour
 			}
 			return;
 		}
-		EItemType eItemType = itemIconIdentifier.itemType;
-		if (eItemType == EItemType.eITEM_3DGLASSES)
+		EItemType selectedItemType = itemIconIdentifier.itemType;
+		if (selectedItemType == EItemType.eITEM_3DGLASSES)
 		{
 			OnAuto3DForbidden();
 		}
-		else if (eItemType == EItemType.eITEM_GRABBER)
+		else if (selectedItemType == EItemType.eITEM_GRABBER)
 		{
 			OnGrabberForbidden();
 		}
