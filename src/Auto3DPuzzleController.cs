@@ -30,7 +30,7 @@ public class Auto3DPuzzleController : MonoBehaviour
       {
             // Layouts are parsed once here; GetRandomPiecesDistribution called before Start would
             // read a null array.
-            possiblePiecesDistributions = (((Hashtable[]) (ParseXML())));
+            possiblePiecesDistributions = (Hashtable[])ParseXML();
             gameObject.tag = GameTags.Puzzle;
             // The objective stays hidden until Begin is called.
             objective.SetActive(false);
@@ -75,40 +75,40 @@ public class Auto3DPuzzleController : MonoBehaviour
             System.Collections.IEnumerator _parser = XMLParser.Parse(XMLFile);
             System.Xml.XmlNode _node = null;
             System.Xml.XmlAttributeCollection _attributes = null;
-            UnityScript.Lang.Array _res = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array _distributions = new UnityScript.Lang.Array();
             while (_parser.MoveNext())
             {
                   // A fresh table per node, so each layout holds only its own pieces.
-                  Hashtable _itens = new Hashtable();
-                  _node = (((System.Xml.XmlNode) (_parser.Current)));
+                  Hashtable _pieces = new Hashtable();
+                  _node = (System.Xml.XmlNode)_parser.Current;
                   // A node without an objective_type attribute makes this lookup null and throws.
                   if (puzzleName == _node.Attributes["objective_type"].Value)
                   {
-                        Auto3DPuzzleObjective _objective = (((Auto3DPuzzleObjective) (gameObject.GetComponent<Auto3DPuzzleObjective>())));
+                        Auto3DPuzzleObjective _objective = gameObject.GetComponent<Auto3DPuzzleObjective>();
                         if (_objective)
                         {
-                              _objective.auto3DScale = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["scale"].Value)));
-                              _objective.spawnPosition.x = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_x"].Value)));
-                              _objective.spawnPosition.y = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_y"].Value)));
-                              _objective.spawnPosition.z = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_z"].Value)));
+                              _objective.auto3DScale = UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["scale"].Value);
+                              _objective.spawnPosition.x = UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_x"].Value);
+                              _objective.spawnPosition.y = UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_y"].Value);
+                              _objective.spawnPosition.z = UnityScript.Lang.UnityBuiltins.parseFloat(_node.Attributes["location_z"].Value);
                         }
                         foreach (System.Xml.XmlNode _child in _node.ChildNodes)
                         {
                               _attributes = _child.Attributes;
-                              _name = ((string) (_attributes["name"].Value));
-                              _pos.x = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["x"].Value)));
-                              _pos.y = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["y"].Value)));
-                              _pos.z = ((float) (UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["z"].Value)));
+                              _name = _attributes["name"].Value;
+                              _pos.x = UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["x"].Value);
+                              _pos.y = UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["y"].Value);
+                              _pos.z = UnityScript.Lang.UnityBuiltins.parseFloat(_attributes["z"].Value);
                               // Hashtable.Add throws on a duplicate name within one layout. The
                               // Vector3 is a struct, so each entry stores its own copy of _pos.
-                              _itens.Add(_name, _pos);
+                              _pieces.Add(_name, _pos);
                         }
-                        _res.Push(_itens);
+                        _distributions.Push(_pieces);
                         // Incremented on every call, so calling ParseXML again keeps adding to the
                         // count while the array is replaced.
                         possiblePiecesDistributionsCount++;
                   }
             }
-            return ((Hashtable[]) (_res.ToBuiltin(typeof(Hashtable))));
+            return _distributions.ToBuiltin(typeof(Hashtable));
       }
 }

@@ -29,7 +29,7 @@ public class Auto3DTarget : MonoBehaviour
             gameObject.layer = LayerNames.Auto3DTargets;
             if (!fake)
             {
-                  particles = (((ParticleSystem) (gameObject.GetComponent<ParticleSystem>())));
+                  particles = gameObject.GetComponent<ParticleSystem>();
                   if (particles) particles.renderer.material = materialOff;
             }
             // Every target starts inactive until Init is called.
