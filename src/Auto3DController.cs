@@ -181,7 +181,7 @@ public class Auto3DController : MonoBehaviour
     public virtual void CheckPuzzleAligned()
     {
         Vector2 vectorToAlign = new Vector2();
-        float magnitude = new float();
+        float magnitude = 0f;
         Vector2 p1 = new Vector2();
         Vector2 p2 = new Vector2();
 
@@ -213,17 +213,14 @@ public class Auto3DController : MonoBehaviour
     public virtual void CheckWeakSpots()
     {
         Vector2 vectorToAlign = new Vector2();
-        float magnitude = new float();
-        Auto3DTarget auto3DTarget = null;
+        float magnitude = 0f;
         Vector2 p1 = new Vector2();
         Vector2 p2 = new Vector2();
         bool alignedWithAnyWeakPoint = false;
 		WeakSpots weakSpots = null;
-		EffectiveWeakSpot effectiveWeakSpot;
 
-        foreach (Auto3DTarget currentAuto3DTarget in auto3DTargets)
+        foreach (Auto3DTarget auto3DTarget in auto3DTargets)
         {
-            auto3DTarget = currentAuto3DTarget;
             // p1 is computed before the fake check, so fake targets still cost one projection but
             // never take part in matching.
             p1 = GameUtils.mainCamera.WorldToScreenPoint(auto3DTarget.transform.position);
@@ -249,13 +246,11 @@ public class Auto3DController : MonoBehaviour
 					auto3DTarget.SetOff ();
 				}
             } else {
-                effectiveWeakSpot = null;
                 // Non-center mode requires the objective to carry a WeakSpots component; without
                 // one the loop below fails.
                 weakSpots = (WeakSpots)objective.GetComponent(typeof(WeakSpots));
-				foreach (EffectiveWeakSpot currentEffectiveWeakSpot in weakSpots.currentWeakSpots)
+				foreach (EffectiveWeakSpot effectiveWeakSpot in weakSpots.currentWeakSpots)
                 {
-					effectiveWeakSpot = currentEffectiveWeakSpot;
                     if(!effectiveWeakSpot.enabled)
                     {
                         continue;
@@ -344,13 +339,11 @@ public class Auto3DController : MonoBehaviour
     public virtual void MarkSelectableObjects()
     {
         Auto3DObjective[] auto3DObjectives = (Auto3DObjective[])FindObjectsOfType(typeof(Auto3DObjective));
-        Auto3DObjective currentAuto3DObjective = null;
         Auto3DObjectiveSelector objectiveSelector;
         Vector3 pos;
         GameObject selector;
-        foreach(Auto3DObjective objective in auto3DObjectives)
+        foreach(Auto3DObjective currentAuto3DObjective in auto3DObjectives)
         {
-            currentAuto3DObjective = (Auto3DObjective)objective;
             objectiveSelector = null;
             // An existing selector child is reused through Enable, so repeated activations do not
             // pile up selector copies on an objective.
@@ -374,22 +367,17 @@ public class Auto3DController : MonoBehaviour
     public virtual void UnmarkSelectableObjects()
     {
         Auto3DObjectiveSelector[] auto3DObjectiveSelectors = (Auto3DObjectiveSelector[])FindObjectsOfType(typeof(Auto3DObjectiveSelector));
-        Auto3DObjectiveSelector currentAuto3DObjectiveSelector = null;
-        foreach (Auto3DObjectiveSelector objective in auto3DObjectiveSelectors)
+        foreach (Auto3DObjectiveSelector currentAuto3DObjectiveSelector in auto3DObjectiveSelectors)
         {
-            currentAuto3DObjectiveSelector = (Auto3DObjectiveSelector)objective;
             currentAuto3DObjectiveSelector.Disable();
         }
     }
 
     public virtual void DisableEnemiesAI()
     {
-        AIPatrolController[] aiPatrolControllers = null;
-        AIPatrolController aiPatrolController = null;
-        aiPatrolControllers = (AIPatrolController[])FindObjectsOfType(typeof(AIPatrolController));
-        foreach (AIPatrolController enemy in aiPatrolControllers)
+        AIPatrolController[] aiPatrolControllers = (AIPatrolController[])FindObjectsOfType(typeof(AIPatrolController));
+        foreach (AIPatrolController aiPatrolController in aiPatrolControllers)
         {
-            aiPatrolController = (AIPatrolController)enemy;
             // The selected enemy keeps its patrol controller running; every other patrolling enemy
             // is frozen while the close-up is open.
             if(aiPatrolController != objectiveAIController)
@@ -401,12 +389,9 @@ public class Auto3DController : MonoBehaviour
 
     public virtual void EnableEnemiesAI()
     {
-        AIPatrolController[] aiPatrolControllers = null;
-        AIPatrolController aiPatrolController = null;
-        aiPatrolControllers = (AIPatrolController[])FindObjectsOfType(typeof(AIPatrolController));
-        foreach (AIPatrolController enemy in aiPatrolControllers)
+        AIPatrolController[] aiPatrolControllers = (AIPatrolController[])FindObjectsOfType(typeof(AIPatrolController));
+        foreach (AIPatrolController aiPatrolController in aiPatrolControllers)
         {
-            aiPatrolController = (AIPatrolController)enemy;
             // This turns on every patrol controller found, including any that were disabled before
             // the close-up started.
             aiPatrolController.enabled = true;
@@ -432,24 +417,23 @@ public class Auto3DController : MonoBehaviour
                     GameUtils.playerController.OnSuccessfulItemActivation();
                 }
             } else {
-                Auto3DObjective[] auto3DObjectives = null;
-                auto3DObjectives = (Auto3DObjective[])FindObjectsOfType(typeof(Auto3DObjective));
+                Auto3DObjective[] auto3DObjectives = (Auto3DObjective[])FindObjectsOfType(typeof(Auto3DObjective));
                 if (auto3DObjectives.Length > 0)
                 {
                     Auto3DObjective auto3DObjective = null;
-                    // Holds the smallest squared distance found so far despite its name; squared
-                    // distances avoid a square root and keep the same order.
-                    float maxSqrMagnitude = float.PositiveInfinity;
+                    // Holds the smallest squared distance found so far; squared distances avoid a
+                    // square root and keep the same order.
+                    float closestSqrMagnitude = float.PositiveInfinity;
                     Vector3 toTargetObjective;
                     float sqrMagnitude;
                     foreach (Auto3DObjective currentVictim in auto3DObjectives)
                     {
                         toTargetObjective = currentVictim.transform.position - GameUtils.playerTransform.position;
                         sqrMagnitude = toTargetObjective.sqrMagnitude;
-                        if (sqrMagnitude < maxSqrMagnitude)
+                        if (sqrMagnitude < closestSqrMagnitude)
                         {
                             auto3DObjective = currentVictim;
-                            maxSqrMagnitude = sqrMagnitude;
+                            closestSqrMagnitude = sqrMagnitude;
                         }
                     }
                     // Only the nearest objective is checked here; the player picks the actual
@@ -611,22 +595,20 @@ public class Auto3DController : MonoBehaviour
         if (currentAuto3DControllerState == EAuto3DControllerState.eSTATE_SELECT)
         {
             // Selection is accepted only during select mode; clicks at other times are ignored.
-            objective = (GameObject)enemy;
+            objective = enemy;
             currentAuto3DControllerState = EAuto3DControllerState.eSTATE_ACTIVATION;
         }
     }
 
     public virtual void OnAuto3DCameraInitiated()
     {
-        Auto3DTarget auto3DTarget = null;
         if (objective.CompareTag(GameTags.Puzzle))
         {
-            objectiveTransform = (Transform)objective.transform;
+            objectiveTransform = objective.transform;
             PlacePuzzleObjective();
-            currentTargetsDistribution = (Hashtable)objectivePuzzleController.GetRandomPiecesDistribution();
-            foreach (Auto3DTarget currentAuto3DTarget in auto3DTargets)
+            currentTargetsDistribution = objectivePuzzleController.GetRandomPiecesDistribution();
+            foreach (Auto3DTarget auto3DTarget in auto3DTargets)
             {
-                auto3DTarget = (Auto3DTarget)currentAuto3DTarget;
                 // Targets are matched to the distribution by GameObject name; targets whose names
                 // are missing keep their old position and are not initialized.
                 if (currentTargetsDistribution.ContainsKey(auto3DTarget.gameObject.name))
@@ -637,13 +619,12 @@ public class Auto3DController : MonoBehaviour
             }
         } else
         {
-            objectiveTransform = (Transform)objective.transform;
+            objectiveTransform = objective.transform;
             objectiveAIController = (AIBase)objective.GetComponent(typeof(AIBase));
             PlaceAIObjective();
-            currentTargetsDistribution = (Hashtable)objectiveAIController.GetRandomTargetsDistribution();
-            foreach (Auto3DTarget currentAuto3DTarget in auto3DTargets)
+            currentTargetsDistribution = objectiveAIController.GetRandomTargetsDistribution();
+            foreach (Auto3DTarget auto3DTarget in auto3DTargets)
             {
-                auto3DTarget = (Auto3DTarget)currentAuto3DTarget;
                 if (currentTargetsDistribution.ContainsKey(auto3DTarget.gameObject.name))
                 {
                     auto3DTarget.transform.position = (Vector3)currentTargetsDistribution[auto3DTarget.gameObject.name];
