@@ -143,15 +143,12 @@ public class GrabberController : MonoBehaviour
 	{
 		PickableObject[] pickableObjects = (PickableObject[]) FindObjectsOfType(typeof(PickableObject));
 		
-		PickableObject pickableObject = null;
 		GrabberObjectiveSelector objectiveSelector;
 		Vector3 selectorPosition;
 		GameObject objectiveSelectorInstance;
 
-		foreach (PickableObject tempObject in pickableObjects)
+		foreach (PickableObject pickableObject in pickableObjects)
 		{
-			pickableObject = tempObject;
-
 			// This throws if a pickable object has no MeshRenderer among its children.
 			if (!((MeshRenderer)pickableObject.GetComponentInChildren(typeof(MeshRenderer))).isVisible || pickableObject.gameObject.layer == LayerNames.PickedUpObjects)
 				continue;
@@ -184,11 +181,8 @@ public class GrabberController : MonoBehaviour
 	{
 		GrabberObjectiveSelector[] markedObjects = (GrabberObjectiveSelector[]) FindObjectsOfType(typeof(GrabberObjectiveSelector));
 		
-		GrabberObjectiveSelector markedObject = null;
-		
-		foreach (GrabberObjectiveSelector tempObject in markedObjects)
+		foreach (GrabberObjectiveSelector markedObject in markedObjects)
 		{
-			markedObject = tempObject;
 			markedObject.Disable();
 		}
 	}
@@ -252,18 +246,18 @@ public class GrabberController : MonoBehaviour
 				PickableObject closestPickableObject = null;
 				float closestPickableObjectDistSqr = Mathf.Infinity;
 
-				foreach (PickableObject tempObject in pickableObjects)
+				foreach (PickableObject pickableObject in pickableObjects)
 				{
 					// Compares squared distances, which picks the same closest object without a
 					// square root.
-					Vector3 sqrDistance = tempObject.transform.position - GameUtils.playerTransform.position;
-	                float distSqr = sqrDistance.sqrMagnitude;
+					Vector3 playerToObject = pickableObject.transform.position - GameUtils.playerTransform.position;
+	                float distSqr = playerToObject.sqrMagnitude;
 
 					// Skips the object the player is holding by hand.
-					if (distSqr >= closestPickableObjectDistSqr || GameUtils.playerController.pickedUpObject == tempObject.gameObject)
+					if (distSqr >= closestPickableObjectDistSqr || GameUtils.playerController.pickedUpObject == pickableObject.gameObject)
 						continue;
 
-					closestPickableObject = tempObject;
+					closestPickableObject = pickableObject;
 					closestPickableObjectDistSqr = distSqr;
 				}
 				
@@ -391,9 +385,8 @@ public class GrabberController : MonoBehaviour
 		// not keep adding AudioSources.
 		Component[] objectAudioSources = target.GetComponents(typeof(AudioSource));
 
-		foreach (AudioSource tempAudioSource in objectAudioSources)
+		foreach (AudioSource audioSource in objectAudioSources)
 		{
-			AudioSource audioSource = (AudioSource) tempAudioSource;
 			if (audioSource.clip == itemsManager.grabberPlayUseLoop)
 				audioSourceLoop = audioSource;
 		}
