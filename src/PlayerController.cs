@@ -453,21 +453,21 @@ public class PlayerController : MonoBehaviour
 	
 	public virtual bool CanMove() {
 		// Only cinematic and item-using states block movement.
-		bool flowControlExpression = this.currentState != EPlayerState.eSTATE_CINEMATIC;
-		if(flowControlExpression == true)
-			flowControlExpression = this.currentState != EPlayerState.eSTATE_USING_ITEM;
-		return flowControlExpression;
+		bool canMove = this.currentState != EPlayerState.eSTATE_CINEMATIC;
+		if(canMove == true)
+			canMove = this.currentState != EPlayerState.eSTATE_USING_ITEM;
+		return canMove;
 	}
 	
 	public virtual bool IsAlive() {
 		// A player counts as dead at zero health, or while dying or a corpse even if health is
 		// above zero.
-		bool flowControlExpression = this.combat.health > 0;
-		if(flowControlExpression == true)
-			flowControlExpression = this.currentState != EPlayerState.eSTATE_DYING;
-		if(flowControlExpression == true)
-			flowControlExpression = this.currentState != EPlayerState.eSTATE_CORPSE;
-		return flowControlExpression;
+		bool isAlive = this.combat.health > 0;
+		if(isAlive == true)
+			isAlive = this.currentState != EPlayerState.eSTATE_DYING;
+		if(isAlive == true)
+			isAlive = this.currentState != EPlayerState.eSTATE_CORPSE;
+		return isAlive;
 	}
 	
 	public virtual float GetHealth() {
@@ -515,9 +515,9 @@ public class PlayerController : MonoBehaviour
 	}
 
     public virtual bool IsMoving() {
-        bool flowControlExpression = this.motor.GetMoveSpeed() > 0 ? true : false;
+        bool isMoving = this.motor.GetMoveSpeed() > 0;
 
-        return flowControlExpression;
+        return isMoving;
     }
 	
 	//...(events)...
@@ -709,13 +709,12 @@ public class PlayerController : MonoBehaviour
 		// A hit lands unless the player is inside an attack's hit frame. An unstoppable hit
 		// overrides that, but not while already in the hit clip or hit state.
 		if(this.playerComboController.isInHitFrame == false || (isUnstoppable == true &&
-			Equals(this.currentAnimatorState.nameHash, PlayerStates.ANIM_HIT_STATE) == false &&
+			this.currentAnimatorState.nameHash != PlayerStates.ANIM_HIT_STATE &&
 			this.currentState != EPlayerState.eSTATE_HIT)) {
 			this.itemsManager.DeactivateEquipedItem();
 			this.motor.LookAt(instigator.transform.position);
 			this.levelManager.FrameFreezing();
-			ShakeParameters cameraShakePosition = new ShakeParameters(new Vector3(0.03f, 0.025f, 0.03f), 0.4f);
-			GameUtils.cameraManager.ShakePosition(cameraShakePosition);
+			GameUtils.cameraManager.ShakePosition(CameraShakes.SOFT_SHORT_SHAKE);
 			// Knockback is a 0.3 second tween 1 unit backwards. It is named so HandleHit and
 			// HandleDying can stop it against obstacles.
 			this.iTweenHashtable = iTween.Hash(
@@ -759,12 +758,11 @@ public class PlayerController : MonoBehaviour
         // This uses the same landing rule as HitResponse, but there is no knockback tween and no
         // frame freeze.
         if(this.playerComboController.isInHitFrame == false || (isUnstoppable == true &&
-            Equals(this.currentAnimatorState.nameHash, PlayerStates.ANIM_HIT_STATE) == false &&
+            this.currentAnimatorState.nameHash != PlayerStates.ANIM_HIT_STATE &&
             this.currentState != EPlayerState.eSTATE_HIT)) {
 			this.itemsManager.DeactivateEquipedItem();
 			this.motor.LookAt(hitPoint);
-			ShakeParameters cameraShakePosition = new ShakeParameters(new Vector3(0.03f, 0.025f, 0.03f), 0.4f);
-			GameUtils.cameraManager.ShakePosition(cameraShakePosition);
+			GameUtils.cameraManager.ShakePosition(CameraShakes.SOFT_SHORT_SHAKE);
 			GameObject hitFX = (GameObject)GameObject.Instantiate(this.combat.hitParticlesFX, this.mTransform.position + this.mTransform.up * 1.5f, this.mTransform.rotation);
 			hitFX.transform.parent = this.mTransform;
 			this.voiceAudioSource.pitch = Random.Range(1.0f - this.playerAudioClips.pitchRandomness, 1.0f + this.playerAudioClips.pitchRandomness);
@@ -782,7 +780,7 @@ public class PlayerController : MonoBehaviour
 	public virtual void HitByTrapResponse(GameObject instigator, int damage) {
 		// Trap damage is ignored while already in the hit clip or hit state, whatever the hit
 		// frame.
-		if(Equals(this.currentAnimatorState.nameHash, PlayerStates.ANIM_HIT_STATE) == false &&
+		if(this.currentAnimatorState.nameHash != PlayerStates.ANIM_HIT_STATE &&
 		   this.currentState != EPlayerState.eSTATE_HIT) {
 			this.combat.health -= damage;
 			if(this.combat.health <= 0) {
@@ -842,8 +840,7 @@ public class PlayerController : MonoBehaviour
 	}
 	
 	public virtual void OnFallHit() {
-		ShakeParameters cameraShakePosition = new ShakeParameters(new Vector3(0.03f, 0.025f, 0.03f), 0.4f);
-		GameUtils.cameraManager.ShakePosition(cameraShakePosition);
+		GameUtils.cameraManager.ShakePosition(CameraShakes.SOFT_SHORT_SHAKE);
 		this.voiceAudioSource.pitch = Random.Range(1.0f - this.playerAudioClips.pitchRandomness, 1.0f + this.playerAudioClips.pitchRandomness);
 		AudioController.Play(this.voiceAudioSource, this.playerAudioClips.hardLandVoice);
 		AudioController.Play(this.sfxAudioSource, this.playerAudioClips.hardLandSFX);
