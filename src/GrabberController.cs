@@ -49,24 +49,23 @@ public class GrabberController : MonoBehaviour
 	{
 		// FALLING does nothing here; it stays until ObjectLanded or ObjectWasDestroyed calls
 		// NotifyDeactivation.
-		EGrabberControllerState localGrabberControllerState = currentGrabberControllerState;
-        if (localGrabberControllerState == EGrabberControllerState.eSTATE_DISABLED)
+        if (currentGrabberControllerState == EGrabberControllerState.eSTATE_DISABLED)
         {
 	        return;
         }
-        else if (localGrabberControllerState == EGrabberControllerState.eSTATE_SELECT)
+        else if (currentGrabberControllerState == EGrabberControllerState.eSTATE_SELECT)
         {
 	        HandleSelect();
         }
-        else if (localGrabberControllerState == EGrabberControllerState.eSTATE_ACTIVATION)
+        else if (currentGrabberControllerState == EGrabberControllerState.eSTATE_ACTIVATION)
         {
 	        HandleActivation();
         }
-        else if (localGrabberControllerState == EGrabberControllerState.eSTATE_PLAY)
+        else if (currentGrabberControllerState == EGrabberControllerState.eSTATE_PLAY)
         {
 	        HandlePlay();
         }
-        else if (localGrabberControllerState == EGrabberControllerState.eSTATE_FALLING)
+        else if (currentGrabberControllerState == EGrabberControllerState.eSTATE_FALLING)
         {
         }
 	}

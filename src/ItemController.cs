@@ -42,16 +42,15 @@ public class ItemController : MonoBehaviour
     {
         if (!paused)
         {
-            EItemControllerState localState = currentState;
-            if (localState == EItemControllerState.eSTATE_OFF)
+            if (currentState == EItemControllerState.eSTATE_OFF)
             {
                 UpdateWhenNotUsing();
             }
-            else if (localState == EItemControllerState.eSTATE_STANDBY)
+            else if (currentState == EItemControllerState.eSTATE_STANDBY)
             {
                 return;
             }
-            else if (localState == EItemControllerState.eSTATE_ON)
+            else if (currentState == EItemControllerState.eSTATE_ON)
             {
                 UpdateWhenUsing();
             }
