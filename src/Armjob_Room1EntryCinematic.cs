@@ -47,7 +47,7 @@ public partial class Armjob_Room1EntryCinematic : SimpleCinematic
         // Return travelling is started from here, after gate 2 closes, not through
         // OnAnimationCompleted.
         endCinematicTimer.AddCallback(StartReturningTravelling);
-        endCinematicTimer.SetTimerDuration((double)1.5f);
+        endCinematicTimer.SetTimerDuration(1.5f);
         endCinematicTimer.StartTimer();
     }
     public override void StartReturningTravelling()
@@ -76,7 +76,7 @@ public partial class Armjob_Room1EntryCinematic : SimpleCinematic
         // Gate 2 closes 4 s after the dialogue, then return starts 1.5 s later.
         closeGate02Timer = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
         closeGate02Timer.AddCallback(OnCloseDoor2);
-        closeGate02Timer.SetTimerDuration((double)4f);
+        closeGate02Timer.SetTimerDuration(4f);
         closeGate02Timer.StartTimer();
     }
     public virtual void OnTurnRight180Completed()

@@ -12,7 +12,7 @@ public class Armjob_Room3GatingPresentationCinematic : SimpleCinematic
         gatingSpikes.OnClose();
         spikesAnimationTimer = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
         spikesAnimationTimer.AddCallback(GatingSpikesClosed);
-        spikesAnimationTimer.SetTimerDuration((double)2.5f);
+        spikesAnimationTimer.SetTimerDuration(2.5f);
         spikesAnimationTimer.StartTimer();
     }
     public virtual void GatingSpikesClosed()

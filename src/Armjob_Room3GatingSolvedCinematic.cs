@@ -22,7 +22,7 @@ public class Armjob_Room3GatingSolvedCinematic : SimpleCinematic
         gatingSpikes.OnOpen();
         spikesAnimationTimer = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
         spikesAnimationTimer.AddCallback(GatingSpikesOpened);
-        spikesAnimationTimer.SetTimerDuration((double)2.5f);
+        spikesAnimationTimer.SetTimerDuration(2.5f);
         spikesAnimationTimer.StartTimer();
     }
     public virtual void GatingSpikesOpened()

@@ -44,12 +44,11 @@ public class Cinematic : MonoBehaviour
     {
         isPlaying = true;
         CustomTarget customTarget;
-        CustomTarget[] array = startCinematicMessages;
         int i = 0;
-        int length = array.Length;
+        int length = startCinematicMessages.Length;
         while (i < length)
         {
-            customTarget = array[i];
+            customTarget = startCinematicMessages[i];
             if (customTarget.IsValid())
             {
                 customTarget.Send();
@@ -84,12 +83,11 @@ public class Cinematic : MonoBehaviour
         cameraManager.SetCameraMode(cameraModeToRestore);
         gameManager.EndCinematic();
         CustomTarget customTarget;
-        CustomTarget[] array = endCinematicMessages;
         int i = 0;
-        int length = array.Length;
+        int length = endCinematicMessages.Length;
         while (i < length)
         {
-            customTarget = array[i];
+            customTarget = endCinematicMessages[i];
             if (customTarget.IsValid())
             {
                 customTarget.Send();

@@ -9,12 +9,11 @@ public class GateSimpleCinematic : SimpleCinematic
     {
         Debug.Log("Gate Open");
         GateAction gateAction;
-        GateAction[] array = gateActions;
         int i = 0;
-        int length = array.Length;
+        int length = gateActions.Length;
         while (i < length)
         {
-            gateAction = array[i];
+            gateAction = gateActions[i];
             // Every action runs at once; the cutscene moves on right away without waiting for
             // gates to finish.
             gateAction.doAction();
@@ -36,7 +35,6 @@ public class GateSimpleCinematic : SimpleCinematic
         }
         public virtual void doAction()
         {
-            EActionType actionType = this.actionType;
             if (actionType == EActionType.eOPEN)
                 gateTarget.OnOpen(actionVelocity);
             else

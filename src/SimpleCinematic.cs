@@ -32,7 +32,7 @@ public class SimpleCinematic : Cinematic
             // A new TimerUtility component is added each time a delayed step is started.
             timerBeforeCameraTravelling = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
             timerBeforeCameraTravelling.AddCallback(StartCameraPath);
-            timerBeforeCameraTravelling.SetTimerDuration((double)timeBeforeCameraTravelling);
+            timerBeforeCameraTravelling.SetTimerDuration(timeBeforeCameraTravelling);
             timerBeforeCameraTravelling.StartTimer();
         }
         else
@@ -43,7 +43,7 @@ public class SimpleCinematic : Cinematic
     public virtual void StartCameraPath()
     {
         state = EState.ePLAYING_CAMERA_TRAVELLING;
-        if ((bool)cameraTravelling)
+        if (cameraTravelling)
         {
             cameraTravelling.onCompleteMessage.message = "OnCameraTravellingCompleted";
             cameraTravelling.onCompleteMessage.target = this.gameObject;
@@ -61,7 +61,7 @@ public class SimpleCinematic : Cinematic
         {
             timerBeforeAnimation = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
             timerBeforeAnimation.AddCallback(PlayAnimation);
-            timerBeforeAnimation.SetTimerDuration((double)timeBeforeAnimation);
+            timerBeforeAnimation.SetTimerDuration(timeBeforeAnimation);
             timerBeforeAnimation.StartTimer();
         }
         else
@@ -79,13 +79,13 @@ public class SimpleCinematic : Cinematic
         // Always started through a timer, even for a timeAfterAnimation of zero.
         timerAfterAnimation = (TimerUtility)this.gameObject.AddComponent(typeof(TimerUtility));
         timerAfterAnimation.AddCallback(StartReturningTravelling);
-        timerAfterAnimation.SetTimerDuration((double)timeAfterAnimation);
+        timerAfterAnimation.SetTimerDuration(timeAfterAnimation);
         timerAfterAnimation.StartTimer();
     }
     public virtual void StartReturningTravelling()
     {
         state = EState.ePLAYING_CAMERA_RETURNING;
-        if ((bool)returningTravelling)
+        if (returningTravelling)
         {
             if (returningTravelling.NeedsFinalTransform())
             {

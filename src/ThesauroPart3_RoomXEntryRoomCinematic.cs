@@ -17,7 +17,6 @@ public partial class ThesauroPart3_RoomXEntryRoomCinematic : ComposedCinematic {
 		{
 			// Spawners start at the second camera move, before the base class runs it.
 			int i = 0;
-			EnemySpawner[] enemySpawners = this.enemySpawners;
 			for (int enemySpawnersLength = enemySpawners.Length; i < enemySpawnersLength; i++)
 			{
 				enemySpawners[i].Activate();

@@ -18,7 +18,7 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
     public override void Start()
     {
         base.Start();
-        if ((bool)finalTransform)
+        if (finalTransform)
         {
             SetFinalTransform(finalTransform);
         }
