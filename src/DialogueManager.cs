@@ -42,8 +42,8 @@ public class DialogueManager : MonoBehaviour
             {
                 // Created when none exists in the scene; it then has no XMLFile, so no dialogue
                 // table is built.
-                GameObject gameObject = new GameObject("LevelDialogues");
-                instance = (DialogueManager)gameObject.AddComponent(typeof(DialogueManager));
+                GameObject dialoguesObject = new GameObject("LevelDialogues");
+                instance = (DialogueManager)dialoguesObject.AddComponent(typeof(DialogueManager));
             }
         }
         return instance;
@@ -77,13 +77,13 @@ public class DialogueManager : MonoBehaviour
     public virtual void AddDialogue(int dialogueId, bool startOfSequence, CustomTarget messageAfterSeend)
     {
         // The table is keyed by hashed id; an id absent from the XML gives null here.
-        object obj = dialogues[dialogueId];
-        if (!(obj is Dialogue))
+        object entry = dialogues[dialogueId];
+        if (!(entry is Dialogue))
         {
-            obj = RuntimeServices.Coerce(obj, typeof(Dialogue));
+            entry = RuntimeServices.Coerce(entry, typeof(Dialogue));
         }
         // Each queueing gets its own copy of the table entry, so its flags are its own.
-        Dialogue dialogue = ((Dialogue)obj).Copy();
+        Dialogue dialogue = ((Dialogue)entry).Copy();
         dialogue.startOfSequence = startOfSequence;
         dialogue.messageAfterSeen = messageAfterSeend;
         dialogQueue.Enqueue(dialogue);
@@ -109,8 +109,8 @@ public class DialogueManager : MonoBehaviour
     }
     public virtual void AddSequence(string[] dialogueIds, CustomTarget messageAfterSequence)
     {
-        int[] dialogueIds2 = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
-        AddSequence(dialogueIds2, messageAfterSequence);
+        int[] dialogueHashes = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
+        AddSequence(dialogueHashes, messageAfterSequence);
     }
     public virtual void AddSequence(int[] dialogueIds)
     {
@@ -118,8 +118,8 @@ public class DialogueManager : MonoBehaviour
     }
     public virtual void AddSequence(string[] dialogueIds)
     {
-        int[] dialogueIds2 = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
-        AddSequence(dialogueIds2);
+        int[] dialogueHashes = (int[])GameUtils.ConvertStringArrayToIntArray(dialogueIds);
+        AddSequence(dialogueHashes);
     }
     public virtual void StartDialogues()
     {
@@ -145,38 +145,38 @@ public class DialogueManager : MonoBehaviour
                 hudController.HideHUDButtons();
             }
             // Peek throws on an empty queue, so callers must queue a line first.
-            object obj = dialogQueue.Peek();
-            if (!(obj is Dialogue))
+            object first = dialogQueue.Peek();
+            if (!(first is Dialogue))
             {
-                obj = RuntimeServices.Coerce(obj, typeof(Dialogue));
+                first = RuntimeServices.Coerce(first, typeof(Dialogue));
             }
-            currentDialogue = (Dialogue)obj;
+            currentDialogue = (Dialogue)first;
             dialogQueue.Dequeue();
-            bool flag = default(bool);
+            bool hideOnEnding;
             if (dialogQueue.Count > 0)
             {
-                object obj3 = dialogQueue.Peek();
-                if (!(obj3 is Dialogue))
+                object next = dialogQueue.Peek();
+                if (!(next is Dialogue))
                 {
-                    obj3 = RuntimeServices.Coerce(obj3, typeof(Dialogue));
+                    next = RuntimeServices.Coerce(next, typeof(Dialogue));
                 }
-                Dialogue dialogue = (Dialogue)obj3;
+                Dialogue nextDialogue = (Dialogue)next;
                 // The flag passed to the HUD is true when the next line has another actor, starts
                 // a new sequence, or when this is the last line.
-                if (currentDialogue.actor != dialogue.actor)
+                if (currentDialogue.actor != nextDialogue.actor)
                 {
-                    flag = true;
+                    hideOnEnding = true;
                 }
                 else
                 {
-                    flag = dialogue.startOfSequence;
+                    hideOnEnding = nextDialogue.startOfSequence;
                 }
             }
             else
             {
-                flag = true;
+                hideOnEnding = true;
             }
-            hudController.OnShowDialoguePanel(currentDialogue, flag);
+            hudController.OnShowDialoguePanel(currentDialogue, hideOnEnding);
             state = EDialogueManagerState.eSHOWING_DIALOG;
         }
         else
@@ -190,7 +190,7 @@ public class DialogueManager : MonoBehaviour
     }
     public virtual void OnShowDialogue(int dialogueId)
     {
-        AddDialogue(dialogueId, true, (CustomTarget)null);
+        AddDialogue(dialogueId, true, null);
         StartDialogues();
     }
     public virtual void OnHidedDialogue()
@@ -252,16 +252,15 @@ public class DialogueManager : MonoBehaviour
             xmlNode = (XmlNode)current;
             attributes = xmlNode.Attributes;
             Dialogue dialogue = new Dialogue();
-            string text = null;
-            text = attributes["id"].Value;
+            string id = attributes["id"].Value;
             // The hashed id is the table key, while the raw id string is the localisation key for
             // the text.
-            dialogue.id = Animator.StringToHash(text);
+            dialogue.id = Animator.StringToHash(id);
             dialogue.actor = attributes["actor"].Value;
             dialogue.name = attributes["name"].Value;
             dialogue.attitude = attributes["attitude"].Value;
             dialogue.align = attributes["position"].Value;
-            dialogue.text = localization.Get(text);
+            dialogue.text = localization.Get(id);
             // Hashtable.Add throws on a duplicate id, and a missing attribute throws when its
             // Value is read.
             dialogues.Add(dialogue.id, dialogue);
