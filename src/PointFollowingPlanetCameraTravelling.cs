@@ -67,54 +67,51 @@ public class PointFollowingPlanetCameraTravelling : PlanetCameraTravelling
     {
         // Normalised path progress, e.g. 1.5 s into a 3 s path gives 0.75; it is not clamped, so
         // it passes 1 once the path ends.
-        float num = (Time.time - timeOnStartCameraTravelling) / targetPath.duration;
-        Transform transform = targetPath.targetToMove.transform;
-        Vector3 position = transform.position;
+        float pathProgress = (Time.time - timeOnStartCameraTravelling) / targetPath.duration;
+        Vector3 targetPosition = targetPath.targetToMove.transform.position;
         // Positions are worked in planet-local space so scaling a vector changes height above the
         // planet centre.
-        Vector3 vector = planetProperties.transform.InverseTransformPoint(position);
-        Vector3 position2 = cameraTransform.position;
-        Vector3 vector2 = planetProperties.transform.InverseTransformPoint(position2);
-        Vector3 vector3 = default(Vector3);
+        Vector3 targetLocalPosition = planetProperties.transform.InverseTransformPoint(targetPosition);
+        Vector3 cameraLocalPosition = planetProperties.transform.InverseTransformPoint(cameraTransform.position);
+        Vector3 goalLocalPosition;
         if (keepGameplayCameraHeight)
         {
-            vector3 = vector.normalized * cameraGameplayHeight;
+            goalLocalPosition = targetLocalPosition.normalized * cameraGameplayHeight;
         }
         else
         {
             // The height factor scales the distance from the planet centre, e.g. a target 10 units
             // out with factor 1.5 puts the goal 15 units out.
-            vector3 = vector * heightFactors.getCameraHF(num);
+            goalLocalPosition = targetLocalPosition * heightFactors.getCameraHF(pathProgress);
         }
-        Vector3 vector4 = Vector3.SmoothDamp(vector2, vector3, ref smoothDampVelocity_position, cameraPositionSmoothTime);
-        cameraTransform.position = planetProperties.transform.TransformPoint(vector4);
+        Vector3 newLocalPosition = Vector3.SmoothDamp(cameraLocalPosition, goalLocalPosition, ref smoothDampVelocity_position, cameraPositionSmoothTime);
+        cameraTransform.position = planetProperties.transform.TransformPoint(newLocalPosition);
         // While travelling the look-at point is the world position scaled by the look-at factor;
         // after the path ends it moves to finalLookAtTarget with the slower focusing smooth time.
-        Vector3 vector5 = isTargetPathCompleted ? finalLookAtTarget.position : position * heightFactors.getLookAtHF(num);
+        Vector3 lookAtGoal = isTargetPathCompleted ? finalLookAtTarget.position : targetPosition * heightFactors.getLookAtHF(pathProgress);
         float smoothTime = (!(isTargetPathCompleted)) ? lookAtPositionSmoothTime_travelling : lookAtPositionSmoothTime_focusing;
-        currentLookingAtTargetPosition = Vector3.SmoothDamp(currentLookingAtTargetPosition, vector5, ref smoothDampVelocity_lookAtPosition, smoothTime);
+        currentLookingAtTargetPosition = Vector3.SmoothDamp(currentLookingAtTargetPosition, lookAtGoal, ref smoothDampVelocity_lookAtPosition, smoothTime);
         // Up is eased toward the planet-local direction of the camera, keeping the horizon level
         // relative to the surface.
-        Vector3 up = Vector3.SmoothDamp(cameraTransform.up, vector2.normalized, ref smoothDampVelocity_UpVector, upVectorSmoothTime);
+        Vector3 up = Vector3.SmoothDamp(cameraTransform.up, cameraLocalPosition.normalized, ref smoothDampVelocity_UpVector, upVectorSmoothTime);
         cameraTransform.LookAt(currentLookingAtTargetPosition, up);
-        __gizmos_cameraPositionToTarget_lp = planetProperties.transform.TransformPoint(vector3);
-        __gizmos_targetToLookAt = vector5;
+        __gizmos_cameraPositionToTarget_lp = planetProperties.transform.TransformPoint(goalLocalPosition);
+        __gizmos_targetToLookAt = lookAtGoal;
     }
     public virtual void OnDrawGizmos()
     {
         if (!isPlaying) return;
-        Color blue = default(Color);
-        blue = Color.blue;
-        Gizmos.color = blue;
+        Color gizmoColor = Color.blue;
+        Gizmos.color = gizmoColor;
         Gizmos.DrawWireSphere(__gizmos_cameraPositionToTarget_lp, 0.5f);
-        blue.a = 0.5f;
-        Gizmos.color = blue;
+        gizmoColor.a = 0.5f;
+        Gizmos.color = gizmoColor;
         Gizmos.DrawLine(cameraTransform.position, __gizmos_cameraPositionToTarget_lp);
-        blue = Color.magenta;
-        Gizmos.color = blue;
+        gizmoColor = Color.magenta;
+        Gizmos.color = gizmoColor;
         Gizmos.DrawWireSphere(__gizmos_targetToLookAt, 0.5f);
-        blue.a = 0.5f;
-        Gizmos.color = blue;
+        gizmoColor.a = 0.5f;
+        Gizmos.color = gizmoColor;
         Gizmos.DrawLine(cameraTransform.position, __gizmos_targetToLookAt);
     }
 }

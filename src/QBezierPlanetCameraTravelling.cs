@@ -9,9 +9,9 @@ public class QBezierPlanetCameraTravelling : ToTransformPlanetCameraTravelling
     {
         // Quadratic Bezier through the middle transform as control point, built from three lerps;
         // read each call, so moving middlePosition changes the curve live.
-        Vector3 b = planetProperties.transform.InverseTransformPoint(middlePosition.position);
-        Vector3 a = Vector3.Lerp(initialPosition, b, t);
-        Vector3 b2 = Vector3.Lerp(b, finalPosition, t);
-        return Vector3.Lerp(a, b2, t);
+        Vector3 middle = planetProperties.transform.InverseTransformPoint(middlePosition.position);
+        Vector3 a = Vector3.Lerp(initialPosition, middle, t);
+        Vector3 b = Vector3.Lerp(middle, finalPosition, t);
+        return Vector3.Lerp(a, b, t);
     }
 }

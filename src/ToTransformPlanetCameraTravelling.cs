@@ -28,30 +28,30 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
         if (!isPlaying) return;
         // Normalised time; at 1 or more the move ends, so a travellingTime of zero finishes on the
         // first update.
-        float num = (Time.time - onStartMovingTime) / travellingTime;
-        if (!(num >= 1f))
+        float t = (Time.time - onStartMovingTime) / travellingTime;
+        if (!(t >= 1f))
         {
-            float num2 = easeFunc(num);
+            float alpha = easeFunc(t);
             // The radius is lerped apart from the path so a straight chord between two points on a
             // sphere can be bent outward toward the surface.
-            float d = Mathf.Lerp(initialPosition.magnitude, finalPosition.magnitude, num2);
-            Vector3 vector = CalculateCameraPosition(num2);
-            Vector3 vector2 = vector.normalized * d;
+            float radius = Mathf.Lerp(initialPosition.magnitude, finalPosition.magnitude, alpha);
+            Vector3 linearPosition = CalculateCameraPosition(alpha);
+            Vector3 radiusPosition = linearPosition.normalized * radius;
             // Blends the straight path with the radius-corrected one: 0 keeps the chord, 1 follows
             // the planet radius fully, 0.5 goes halfway.
-            Vector3 vector3 = Vector3.Lerp(vector, vector2, linearToRadiusFactor);
-            cameraTransform.position = planetProperties.transform.TransformPoint(vector3);
+            Vector3 localPosition = Vector3.Lerp(linearPosition, radiusPosition, linearToRadiusFactor);
+            cameraTransform.position = planetProperties.transform.TransformPoint(localPosition);
             if (useIntermediateRotation)
             {
                 // The halves are chosen by raw time but slerped by eased time; the ease gives
                 // exactly 0.5 at time 0.5, so the two halves meet.
-                if (!(num >= 0.5f))
-                    cameraTransform.rotation = Quaternion.Slerp(initialRotation, cameraRotationIntermediate, num2 / 0.5f);
+                if (!(t >= 0.5f))
+                    cameraTransform.rotation = Quaternion.Slerp(initialRotation, cameraRotationIntermediate, alpha / 0.5f);
                 else
-                    cameraTransform.rotation = Quaternion.Slerp(cameraRotationIntermediate, finalRotation, (num2 - 0.5f) / 0.5f);
+                    cameraTransform.rotation = Quaternion.Slerp(cameraRotationIntermediate, finalRotation, (alpha - 0.5f) / 0.5f);
             }
             else
-                cameraTransform.rotation = Quaternion.Slerp(initialRotation, finalRotation, num2);
+                cameraTransform.rotation = Quaternion.Slerp(initialRotation, finalRotation, alpha);
         }
         else
             OnCompleted();
@@ -92,9 +92,9 @@ public class ToTransformPlanetCameraTravelling : PlanetCameraTravelling
         {
             // Midpoint of the path; the intermediate rotation looks at the planet centre from
             // above it, with up set across the direction of travel.
-            Vector3 vector = (initialPosition + finalPosition) / 2f;
-            Vector3 axis = Vector3.Cross((initialPosition - finalPosition).normalized, vector.normalized);
-            cameraRotationIntermediate = Quaternion.LookRotation(-vector, axis);
+            Vector3 midPoint = (initialPosition + finalPosition) / 2f;
+            Vector3 axis = Vector3.Cross((initialPosition - finalPosition).normalized, midPoint.normalized);
+            cameraRotationIntermediate = Quaternion.LookRotation(-midPoint, axis);
         }
     }
     public virtual Vector3 CalculateCameraPosition(float t)
