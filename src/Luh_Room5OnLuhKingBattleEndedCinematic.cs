@@ -81,8 +81,7 @@ public partial class Luh_Room5OnLuhKingBattleEndedCinematic : ComposedCinematic 
 		// The current colour is kept as the fade target before alpha is set to zero, so the effect
 		// fades in to its original colour over one second while it grows over half a second.
 		Color from = itemEffects.renderer.material.color;
-		Color color;
-		color = itemEffects.renderer.material.color;
+		Color color = itemEffects.renderer.material.color;
 		color.a = 0;
 		itemEffects.renderer.material.color = color;
 		ht = iTween.Hash("color", from, "time", 1f, "easetype", iTween.EaseType.linear);

@@ -24,10 +24,9 @@ public class Luh_Room6MeetingLuhCinematic : DialogueSimpleCinematic
     //Luh Animation callback
     public virtual void OnLuhTeleporting()
     {
-        Hashtable iTweenHashtable = null;
         // Luh glides to the teleport spot over 1 second; OnLuhTeleported is called on this object
         // when it arrives.
-        iTweenHashtable = iTween.Hash("position", luhTeleportTransform.position, "time", 1f, "easetype", iTween.EaseType.easeInOutQuad, "oncomplete", "OnLuhTeleported", "oncompletetarget", gameObject);
+        Hashtable iTweenHashtable = iTween.Hash("position", luhTeleportTransform.position, "time", 1f, "easetype", iTween.EaseType.easeInOutQuad, "oncomplete", "OnLuhTeleported", "oncompletetarget", gameObject);
 			iTween.MoveTo(luhController.gameObject, iTweenHashtable);
     }
 

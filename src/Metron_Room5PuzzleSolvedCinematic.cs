@@ -15,17 +15,13 @@ public class Metron_Room5PuzzleSolvedCinematic : SimpleCinematic
 		// Minute hand turns back 90 degrees in one second while the jump spots switch at once.
 		clockController.RotateMinuteHand(-90f, 1.0f);
 		
-		MeshCollider jumpSpot = null;
-		
 		// Empty arrays are fine; the loops just do nothing.
-		foreach( MeshCollider j in jumpSpotsToActivate)
+		foreach( MeshCollider jumpSpot in jumpSpotsToActivate)
 		{
-			jumpSpot = j;
 			jumpSpot.enabled = true;
 		}
-		foreach( MeshCollider j in jumpSpotsToDeactivate)
+		foreach( MeshCollider jumpSpot in jumpSpotsToDeactivate)
 		{
-			jumpSpot = j;
 			jumpSpot.enabled = false;
 		}
 		OnAnimationCompleted();

@@ -32,17 +32,13 @@ public class Metron_Room8PuzzleSolvedCinematic : SimpleCinematic
         flameTrap03.maxTimeOn = 5.0f;
         flameTrap03.maxTimeOff = .1f;
 
-        MeshCollider jumpSpot = null;
-
         // Jump spots switch on and off in the same frame, before completion is reported.
-        foreach (MeshCollider j in jumpSpotsToActivate)
+        foreach (MeshCollider jumpSpot in jumpSpotsToActivate)
         {
-            jumpSpot = j;
             jumpSpot.enabled = true;
         }
-        foreach (MeshCollider j in jumpSpotsToDeactivate)
+        foreach (MeshCollider jumpSpot in jumpSpotsToDeactivate)
         {
-            jumpSpot = j;
             jumpSpot.enabled = false;
         }
         OnAnimationCompleted();

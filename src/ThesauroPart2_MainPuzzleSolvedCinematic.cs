@@ -44,16 +44,15 @@ public class ThesauroPart2_MainPuzzleSolvedCinematic : SimpleCinematic
 	  
 	  base.StartCinematic();
 	  
-	  // This loop walks the toxic renderers, despite the loop variable's name.
-	  foreach (Renderer cleanWaterRenderer in toxicWaterRenderers)
+	  foreach (Renderer toxicWaterRenderer in toxicWaterRenderers)
 	  {
 		// 1.- Desactivar el material del agua toxica
-	    temporalColor = cleanWaterRenderer.material.color;
+	    temporalColor = toxicWaterRenderer.material.color;
 	    temporalColor.a = 0;
 	  
 	    iTweenHashtable = iTween.Hash("color", temporalColor, "time", materialsFadeTime, "easetype", iTween.EaseType.easeInQuad);
 	  
-	    iTween.ColorTo(cleanWaterRenderer.gameObject, iTweenHashtable);
+	    iTween.ColorTo(toxicWaterRenderer.gameObject, iTweenHashtable);
 	  }
 	  
 	   // The timer starts right after the toxic fades, with the same duration, so WaterClean runs
@@ -86,8 +85,8 @@ public class ThesauroPart2_MainPuzzleSolvedCinematic : SimpleCinematic
 	/// </summary>
 	public virtual void WaterClean ()
 	{
-		foreach (Renderer cleanWaterRenderer in toxicWaterRenderers)
-		  cleanWaterRenderer.gameObject.SetActive(false);
+		foreach (Renderer toxicWaterRenderer in toxicWaterRenderers)
+		  toxicWaterRenderer.gameObject.SetActive(false);
 		
 		ForceCameraModeToRestore(ECameraMode.eMODE_THIRDPERSON);	
 		
