@@ -65,7 +65,7 @@ public class PointFollowingPlanetCameraTravelling : PlanetCameraTravelling
     }
     public virtual void MoveCamera()
     {
-        // Normalised path progress, e.g. 1.5 s into a 3 s path gives 0.75; it is not clamped, so
+        // Normalised path progress, e.g. 1.5 s into a 3 s path gives 0.5; it is not clamped, so
         // it passes 1 once the path ends.
         float pathProgress = (Time.time - timeOnStartCameraTravelling) / targetPath.duration;
         Vector3 targetPosition = targetPath.targetToMove.transform.position;
