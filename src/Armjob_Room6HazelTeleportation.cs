@@ -58,17 +58,15 @@ public class Armjob_Room6HazelTeleportation : MonoBehaviour
 		portalParticles.transform.position = playerSpawnPoint.position;
 		// Raises the effect one unit above the spawn point; for example, a spawn point at y=3
 		// places the particles at y=4.
-		float temp1 = portalParticles.transform.position.y + 1;
-		Vector3 temp2 = portalParticles.transform.position;
-		temp2.y = temp1;
-		portalParticles.transform.position = temp2;
+		Vector3 particlesPosition = portalParticles.transform.position;
+		particlesPosition.y += 1;
+		portalParticles.transform.position = particlesPosition;
 		
 		//Move flare particles to position.
 		portalParticlesFlare.transform.position = playerSpawnPoint.position;
-		float temp3 = portalParticlesFlare.transform.position.y + 1;
-		Vector3 temp4 = portalParticlesFlare.transform.position;
-		temp4.y = temp3;
-		portalParticlesFlare.transform.position = temp4;
+		Vector3 flarePosition = portalParticlesFlare.transform.position;
+		flarePosition.y += 1;
+		portalParticlesFlare.transform.position = flarePosition;
 		
 		//Play sound of entering portal.
 		AudioController.PlayAtPosition(enterPortalSound, portalParticles.transform.position);
